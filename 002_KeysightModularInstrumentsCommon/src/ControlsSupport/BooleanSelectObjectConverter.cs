@@ -1,0 +1,74 @@
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Keysight.ModularInstruments.Common.Sfp.ControlsSupport
+{
+    public class BooleanSelectObjectConverter : IValueConverter
+    {
+        private static readonly GridLength mStar = new GridLength(1, GridUnitType.Star);
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            try
+            {
+                // A null or non-bool value, or a missing parameter, returns the int 0 whatever the
+                // target type.
+                if (value == null || parameter == null || (value as bool?) == null)
+                {
+                    return 0;
+                }
+
+                // The parameter has the form "falseValue:trueValue", so false selects index 0 and
+                // true selects index 1.
+                var split = parameter.ToString().Split(':');
+                var index = (bool) value ? 1 : 0;
+
+                // Index is always 0 or 1, so this only catches a parameter with no colon when the
+                // value is true.
+                if (index < 0 || index >= split.Length)
+                {
+                    return null;
+                }
+
+                if (targetType == typeof (bool))
+                {
+                    return bool.Parse(split[index]);
+                }
+
+                if (targetType == typeof (int))
+                {
+                    return int.Parse(split[index]);
+                }
+
+                if (targetType == typeof (double))
+                {
+                    // Parsing uses the current thread culture, not the culture argument, so
+                    // decimal separators depend on the machine.
+                    return double.Parse(split[index]);
+                }
+
+                if (targetType == typeof (GridLength))
+                {
+                    // Any text containing "*" gives a single star, so "2*" still becomes 1*.
+                    return split[index].Contains("*") ? mStar : new GridLength(Double.Parse(split[index]));
+                }
+
+                // Any other target type is parsed as an enum name, ignoring case; a parse failure
+                // returns null through the catch.
+                return Enum.Parse(targetType, split[index],true);
+            }
+            catch (Exception e)
+            {
+                Debug.PrintException(e);
+                return null;
+            }
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
