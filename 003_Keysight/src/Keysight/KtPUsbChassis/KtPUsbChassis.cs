@@ -1,4 +1,3 @@
-using Keysight.KtPUsbChassis.Properties;
 using MindWorks.Nimbus;
 using Ivi.Driver;
 using System;
@@ -217,7 +216,7 @@ namespace Keysight.KtPUsbChassis
 
             // The I/O layer never simulates. Simulation is handled entirely in this class, which
             // returns before any I/O call.
-            _ingotInterface = new ingIOLib.IngotInterface(cUseSimulation: false); //Set simulation in the always false for the ingot IO layer
+            _ingotInterface = new ingIOLib.IngotInterface(bEnableConsoleLogging: false);
 
             ingIOLib.IngotInterface.Error err = ingIOLib.IngotInterface.Error.NONE;
 
