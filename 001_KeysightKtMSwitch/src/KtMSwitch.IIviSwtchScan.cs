@@ -491,9 +491,7 @@ namespace Keysight.KtMSwitch
                     nStatus = 0;
                     uint mwDelay = 0;
 
-		            // TimeSpan.Milliseconds is only the 0 to 999 millisecond part, not the total.
-		            // For example, 1.1 s gives 100 and passes the 250 limit.
-		            mwDelay = Convert.ToUInt32(value.Milliseconds);
+		            mwDelay = Convert.ToUInt32(value.TotalMilliseconds);
 		            if (mwDelay > 250)
 		            {
 			            errMsg = string.Format("Scan delay cannot be longer than 250 miliseconds. ");
@@ -782,9 +780,8 @@ namespace Keysight.KtMSwitch
                 // for delay
                 uint mwDelay = 0;
 
-                // Same limit as the Delay setter. Only the millisecond part of the span is checked
-                // and sent.
-                mwDelay = Convert.ToUInt32(scanDelay.Milliseconds);
+                // Same limit as the Delay setter.
+                mwDelay = Convert.ToUInt32(scanDelay.TotalMilliseconds);
                 if (mwDelay > 250)
                 {
                     errMsg = string.Format("Scan delay cannot be longer than 250 miliseconds. ");

@@ -106,6 +106,7 @@ namespace Keysight.KtMSwitch
             // firmware revision keep whatever values the session already holds.
             if (Session.InitOptions.SimulationEnabled)
             {
+                AddSwitchChannels();
                 return;
             }
 
@@ -153,6 +154,8 @@ namespace Keysight.KtMSwitch
                 errMsg = string.Format("{0} Error getting Firmware revision.{1}", ERROR_NOT_INITIALIZED, statusret);
                 throw new Exception(errMsg);
             }
+
+            AddSwitchChannels();
         }
 
         protected override void PollInstrumentErrors()

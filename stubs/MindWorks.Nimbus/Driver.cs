@@ -4,6 +4,7 @@
 // with the session lock, the per-property value cache and the closed-driver check.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Ivi.Driver;
@@ -123,6 +124,16 @@ namespace MindWorks.Nimbus
                 CloseIO();
                 throw;
             }
+        }
+
+        /// <summary>Converts the text of a [Simulation] default to a value of the property's type.</summary>
+        internal object GetDefaultValueForSimulation(Type type, string text)
+        {
+            if (type == typeof(PrecisionTimeSpan))
+            {
+                return PrecisionTimeSpan.FromMilliseconds(TimeSpan.Parse(text, CultureInfo.InvariantCulture).TotalMilliseconds);
+            }
+            return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
         internal void CloseSession()

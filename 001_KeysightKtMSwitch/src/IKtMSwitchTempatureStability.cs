@@ -1,0 +1,11 @@
+namespace Keysight.KtMSwitch
+{
+    /// <summary>
+    /// Temperature control of the switch module.
+    /// </summary>
+    public interface IKtMSwitchTempatureStability
+    {
+        void ResetTemperatureControl();
+        bool IsTemperatureStabilized();
+    }
+}
