@@ -99,7 +99,7 @@ namespace MindWorks.Nimbus
             string accessKey, int ioTimeoutMs, int lockTimeoutMs, int selfTestTimeoutMs)
         {
             SessionLock = new SessionLock(lockType, accessKey);
-            Session = new Session(resourceName, InitOptions.Parse(options));
+            Session = Session.Open(resourceName, options);
             if (Session.InitOptions.SimulationEnabled)
             {
                 Session.InstrumentModel = Session.InitOptions.GetDriverSetupValue("Model") ?? InstrumentModelsAttribute.DefaultModel(GetType());

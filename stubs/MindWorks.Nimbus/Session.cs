@@ -1,8 +1,11 @@
 // Stand-in for the core of the MindWorks Nimbus driver framework: the session of an open driver
-// and its initialization options, parsed from the option string the drivers' constructors take.
+// and its initialization options, parsed from the option string the drivers' constructors take,
+// over those of the IVI configuration store when the resource name is a logical name there.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Ivi.ConfigServer.Interop;
 
 namespace MindWorks.Nimbus
 {
@@ -19,6 +22,49 @@ namespace MindWorks.Nimbus
             InstrumentModel = "";
             InstrumentSerialNumber = "";
             InstrumentFirmwareRevision = "";
+        }
+
+        /// <summary>
+        /// Opens the session of a resource name. A logical name of the configuration store gives
+        /// the resource descriptor of its session's hardware asset, its driver session's options
+        /// as defaults under the option string, and its virtual names; any other name is the
+        /// resource descriptor itself.
+        /// </summary>
+        internal static Session Open(string resourceName, string options)
+        {
+            IviLogicalName logicalName = FindLogicalName(resourceName);
+            if (logicalName == null)
+            {
+                return new Session(resourceName, InitOptions.Parse(options, new InitOptions()));
+            }
+            IviSession storeSession = logicalName.Session;
+            if (storeSession == null)
+            {
+                throw new ArgumentException(string.Format("The logical name {0} has no session in the IVI configuration store.", resourceName), "resourceName");
+            }
+            var driverSession = storeSession as IviDriverSession;
+            var session = new Session(storeSession.HardwareAsset == null ? "" : storeSession.HardwareAsset.IOResourceDescriptor,
+                InitOptions.Parse(options, driverSession == null ? new InitOptions() : new InitOptions(driverSession)));
+            session.LogicalName = resourceName;
+            if (driverSession != null)
+            {
+                foreach (IviVirtualName virtualName in driverSession.VirtualNames)
+                {
+                    session.virtualNames[virtualName.Name] = virtualName.MapTo;
+                }
+            }
+            return session;
+        }
+
+        private static IviLogicalName FindLogicalName(string name)
+        {
+            var store = new IviConfigStoreClass();
+            if (!File.Exists(store.MasterLocation))
+            {
+                return null;
+            }
+            store.Deserialize(store.MasterLocation);
+            return store.LogicalNames.FirstOrDefault(n => n.Name == name);
         }
 
         public InitOptions InitOptions { get; private set; }
@@ -45,6 +91,26 @@ namespace MindWorks.Nimbus
 
     internal sealed class InitOptions
     {
+        /// <summary>The documented defaults: cache, range check and interchange check on.</summary>
+        internal InitOptions()
+        {
+            CacheEnabled = true;
+            RangeCheckEnabled = true;
+            InterchangeCheckEnabled = true;
+            DriverSetup = "";
+        }
+
+        internal InitOptions(IviDriverSession session)
+        {
+            SimulationEnabled = session.Simulate;
+            CacheEnabled = session.Cache;
+            RangeCheckEnabled = session.RangeCheck;
+            QueryInstrumentStatusEnabled = session.QueryInstrStatus;
+            InterchangeCheckEnabled = session.InterchangeCheck;
+            RecordCoercionsEnabled = session.RecordCoercions;
+            DriverSetup = session.DriverSetup ?? "";
+        }
+
         public bool SimulationEnabled { get; set; }
 
         public bool CacheEnabled { get; set; }
@@ -55,17 +121,19 @@ namespace MindWorks.Nimbus
 
         public bool InterchangeCheckEnabled { get; set; }
 
+        public bool RecordCoercionsEnabled { get; set; }
+
         public int LogLevel { get; set; }
 
         public string DriverSetup { get; set; }
 
         /// <summary>
-        /// Parses "name=value" options separated by commas; names ignore case and booleans are
-        /// 1, 0, true or false. DriverSetup takes the rest of the string, commas included.
+        /// Parses "name=value" options separated by commas over the defaults given; names ignore
+        /// case and booleans are 1, 0, true or false. DriverSetup takes the rest of the string,
+        /// commas included.
         /// </summary>
-        internal static InitOptions Parse(string options)
+        internal static InitOptions Parse(string options, InitOptions result)
         {
-            var result = new InitOptions { CacheEnabled = true, RangeCheckEnabled = true, InterchangeCheckEnabled = true, DriverSetup = "" };
             string[] items = (options ?? "").Split(',');
             for (int i = 0; i < items.Length; i++)
             {
@@ -87,6 +155,7 @@ namespace MindWorks.Nimbus
                     case "rangecheck": result.RangeCheckEnabled = ParseBool(name, value); break;
                     case "queryinstrumentstatus": result.QueryInstrumentStatusEnabled = ParseBool(name, value); break;
                     case "interchangecheck": result.InterchangeCheckEnabled = ParseBool(name, value); break;
+                    case "recordcoercions": result.RecordCoercionsEnabled = ParseBool(name, value); break;
                     case "loglevel":
                         int level;
                         if (!int.TryParse(value, out level) || level < 0 || level > 3)

@@ -30,8 +30,9 @@ namespace Keysight.KtPUsbChassis
         /// </summary>
         internal Status _status;
         /// <summary>
-        /// This is the resource name as passed to the constructor. The hardware ID is taken from it
-        /// during I/O setup.
+        /// This is the resource name as passed to the constructor. The hardware ID is taken during
+        /// I/O setup from the session's resource descriptor, which is this name unless it is a
+        /// logical name of the IVI configuration store.
         /// </summary>
         private string mResourceString;
         
@@ -237,18 +238,18 @@ namespace Keysight.KtPUsbChassis
 
             // Build Hardware ID from string
             string[] stringSeparators = new string[] { "::" };
-            // The hardware ID is the second "::"-separated token of the resource name. For
+            // The hardware ID is the second "::"-separated token of the resource descriptor. For
             // example, "PXI0::5::INSTR" gives "5". Empty entries are dropped, so "::5" splits into
             // one token. That case, and a name with no "::", fall back to using the whole resource
             // name unchanged.
-            string[] hwIDSplitArray = mResourceString.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
+            string[] hwIDSplitArray = Session.ResourceDescriptor.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
             if (hwIDSplitArray.Length > 1)
             {
                 _hwID = new StringBuilder(hwIDSplitArray[1]);
             }
             else
             {
-                _hwID = new StringBuilder(mResourceString);
+                _hwID = new StringBuilder(Session.ResourceDescriptor);
             }
             //Initialize  status object
             _status = new Status(_hwID, _ingotInterface, this.Session.InitOptions.SimulationEnabled);
