@@ -411,7 +411,7 @@ namespace Keysight.ModularInstruments.Common.Sfp
 
             // The loop runs while the delegate returns true. Its last isBusy and exception outputs
             // decide whether an error is shown afterwards.
-            while (isBusyDelegate(out isBusy, out getBusyException))
+            while (isBusyDelegate(ref isBusy, ref getBusyException))
             {
                 if (Environment.TickCount > timeoutTickCount)
                 {

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using Keysight.ModularInstruments.Common.Sfp.Utilities;
 
 namespace Keysight.ModularInstruments.Common.Sfp.Controls
 {

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using Keysight.ModularInstruments.Common.Sfp.ccl.Common;
 using Keysight.ModularInstruments.Common.Sfp.ControlsSupport;
-using Keysight.ModularInstruments.Common.Sfp.Scpi;
 
 namespace Keysight.ModularInstruments.Common.Sfp.Controls
 {

@@ -10,7 +10,6 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
   using System.IO;
   using System.Text;
   using Keysight.ModularInstruments.Common.Sfp.ControlsSupport;
-  using Keysight.ModularInstruments.Common.Sfp.BusyTheme;
 
     /// <summary>
     /// Interaction logic for PanelSelftest.xaml

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Keysight.ModularInstruments.Common.Sfp.Dialogs.Manager;
 
 namespace Keysight.ModularInstruments.Common.Sfp.Dialogs.CalibrationOptions
 {
