@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Windows.Controls;
 
 namespace Keysight.ModularInstruments.Common.Sfp
@@ -180,13 +181,14 @@ namespace Keysight.ModularInstruments.Common.Sfp
         protected MenuItem GetNewMenuItem(string name, bool elipsis, object tag)
         {
             MenuItem newMenuItem = new MenuItem();
-            // WPF element names may not contain spaces, so they are stripped; a resource string
-            // with other characters not valid in a name would make setting Name throw.
-            string tmpname = name.Replace(" ", "");
-            string headerText = name;
+            // WPF element names may hold only letters, digits and underscores, so every other
+            // character of the text ("&Connect..." gives "Connect") is stripped.
+            string tmpname = Regex.Replace(name, @"\W", "");
+            // The text's "&" access-key mark becomes WPF's "_".
+            string headerText = name.Replace("&", "_");
             // The ellipsis is appended after the name is derived, so it shows only in the header
-            // and never in Name.
-            if (elipsis == true) headerText += "...";
+            // and never in Name; a text that already ends in one keeps it.
+            if (elipsis == true && !headerText.EndsWith("...")) headerText += "...";
             newMenuItem.Header = headerText;
             newMenuItem.Name = tmpname;
             // Each item built here is wired to MenuItem_Click; top-level menus created with new

@@ -37,6 +37,11 @@ namespace Keysight.ModularInstruments.Common.Sfp {
         /// </summary>
         private readonly DeviceFinder mInstrFinder;
 
+        /// <summary>
+        /// The IVI configuration store that saved connections are written to and deleted from.
+        /// </summary>
+        private readonly KeysightIviConfigStore mConfigStore;
+
         // initialization
         public static int STATUS_NOT_CONNECTED = 0;
         public static int STATUS_SIMULATION = 1;
@@ -78,6 +83,7 @@ namespace Keysight.ModularInstruments.Common.Sfp {
             
             // DeviceFinder is instantiated first because CommonInstrument is dependent on it (it prevents a deadlock situation using common instrument constructor).
             mInstrFinder = new DeviceFinder(configStore, discoveryFilter, vidPidToModelMap, visaLibraryFromCommandLine);
+            mConfigStore = configStore;
             
             // Read in the last used values of address, options, and simulation.
             try {
@@ -617,6 +623,41 @@ namespace Keysight.ModularInstruments.Common.Sfp {
         }
 
         /// <summary>
+        /// Saves the current connection (address, options and simulation) under a logical name
+        /// the user chooses in the IVI configuration store.
+        /// </summary>
+        private void SaveConnection() {
+            SaveLogicalNameDialog dialog = new SaveLogicalNameDialog(LoadedConfigStore());
+            dialog.Owner = WindowMain.Application.MainWindow;
+            if (dialog.ShowDialog() == true) {
+                mConfigStore.CreateOrReplaceLogicalInstrument(dialog.LogicalName, dialog.Description, mConfigStore.RequiredSoftwareModule,
+                    String.Join(";", mCurrentAddr.ToArray()), mCurrentOptions, mCurrentSimulation, null);
+            }
+        }
+
+        /// <summary>
+        /// Deletes a saved connection the user chooses from the IVI configuration store.
+        /// </summary>
+        private void DeleteConnection() {
+            DeleteLogicalNameDialog dialog = new DeleteLogicalNameDialog(LoadedConfigStore());
+            dialog.Owner = WindowMain.Application.MainWindow;
+            if (dialog.ShowDialog() == true) {
+                mConfigStore.DeleteLogicalInstrument(dialog.LogicalName);
+            }
+        }
+
+        /// <summary>
+        /// Reads the store file when it changed; with no file yet the store starts empty.
+        /// </summary>
+        private KeysightIviConfigStore LoadedConfigStore() {
+            try {
+                mConfigStore.Refresh();
+            } catch (IOException) {
+            }
+            return mConfigStore;
+        }
+
+        /// <summary>
         /// Displays the instrument preferences dialog.
         /// </summary>
         private void ShowPreferences() {
@@ -717,6 +758,14 @@ namespace Keysight.ModularInstruments.Common.Sfp {
                         }else {
                             WindowMain.Application.MainWindow.Close();
                         }
+                        break;
+
+                    case ActionCommonItemTags.FileSaveConnection:
+                        SaveConnection();
+                        break;
+
+                    case ActionCommonItemTags.FileDeleteConnection:
+                        DeleteConnection();
                         break;
 
                     case ActionCommonItemTags.FileExit:

@@ -198,6 +198,9 @@ namespace Keysight.ModularInstruments.Common.Sfp
 					// traditionalTheme argument.
 					CurrentThemeName = traditionalTheme ? "Traditional" : "Platinum";
 				}
+				// The skin holds the font sizes and styles, the color scheme the colors.
+				SkinManager.Instance.CurrentSkin = Skin.Premium;
+				ccl.ColorSchemeManager.Instance.CurrentColorScheme = CurrentThemeName;
 			}
 			catch (Exception ex)
 			{
