@@ -70,7 +70,10 @@ namespace DriverTests
         [Fact]
         public void AMissingOrUnloadableLibraryIsAnInstallationError()
         {
-            RegisterLibrary("");
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Keysight\RemotePxi\USBPxi\CurrentVersion", true))
+            {
+                key.DeleteValue("IngotLibraryPath");
+            }
             Assert.Equal(IngotInterface.Error.DLL_REGISTRY_NOT_FOUND, new IngotInterface().LoadLibrary());
             Assert.StartsWith("IVI driver installation corrupt", Assert.Throws<KtPUsbChassisException>(() => Open()).Message);
             RegisterLibrary("/nonexistent/libIngIO.so");
