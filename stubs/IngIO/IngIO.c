@@ -2,10 +2,12 @@
  * Stand-in for the USB PXI chassis' native library IngIO (a device). It keeps the state of one
  * attached chassis in memory and answers from it with the library's status codes: 0 for
  * success, a negative code of ingIOLib.IngotInterface.Error otherwise. Text is written into the
- * caller's buffers within the capacities ingIOLib gives them.
+ * caller's buffers within the capacities ingIOLib gives them. The chassis reports the model that
+ * the environment variable INGIO_CHASSIS_MODEL names, else P6001A.
  */
 #include <stdint.h>
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 
 #define EXPORT __attribute__((visibility("default")))
@@ -93,7 +95,7 @@ EXPORT int ingGetChassisInfo(const char *id, char *serial, char *vendor, char *m
     CHECK_ID(id);
     put(serial, 32, "MY56001234");
     put(vendor, 256, "Keysight Technologies");
-    put(model, 32, "P6001A");
+    put(model, 32, getenv("INGIO_CHASSIS_MODEL") ? getenv("INGIO_CHASSIS_MODEL") : "P6001A");
     *vid = 0x2A8D;
     *pid = supported_pids[0];
     return NONE;

@@ -99,5 +99,15 @@ namespace MindWorks.Nimbus
     [AttributeUsage(AttributeTargets.Class)]
     internal sealed class InstrumentFamiliesAttribute : Attribute
     {
+        /// <summary>Every model of every family the driver's assembly registers.</summary>
+        internal static string[] FamilyMembers(Type driverType)
+        {
+            return driverType.Assembly.GetTypes()
+                .Where(t => IsDefined(t, typeof(InstrumentFamiliesAttribute)))
+                .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+                .Where(f => f.Name.EndsWith("FamilyMembers", StringComparison.Ordinal) && f.FieldType == typeof(string[]))
+                .SelectMany(f => (string[])f.GetValue(null))
+                .ToArray();
+        }
     }
 }

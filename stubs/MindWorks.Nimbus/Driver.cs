@@ -110,7 +110,8 @@ namespace MindWorks.Nimbus
                 InitializeIO();
                 ClearIO();
                 InitializeIdentification();
-                if (idQuery && Array.IndexOf(InstrumentModelsAttribute.SupportedModels(GetType()), Session.InstrumentModel) < 0)
+                if (idQuery && Array.IndexOf(InstrumentModelsAttribute.SupportedModels(GetType()), Session.InstrumentModel) < 0
+                    && Array.IndexOf(InstrumentFamiliesAttribute.FamilyMembers(GetType()), Session.InstrumentModel) < 0)
                 {
                     throw new InvalidOperationException(string.Format("The instrument model {0} is not supported by this driver.", Session.InstrumentModel));
                 }

@@ -68,6 +68,23 @@ namespace DriverTests
         }
 
         [Fact]
+        public void AnIdQueryAcceptsTheRegisteredModelsAndFamilyMembersOnly()
+        {
+            try
+            {
+                Environment.SetEnvironmentVariable("INGIO_CHASSIS_MODEL", "P6002A");
+                Assert.Equal("P6002A", new KtPUsbChassis(Resource, true, false, "").Identity.InstrumentModel);
+                Environment.SetEnvironmentVariable("INGIO_CHASSIS_MODEL", "X1234A");
+                Assert.Throws<InvalidOperationException>(() => new KtPUsbChassis(Resource, true, false, ""));
+                Assert.Equal("X1234A", new KtPUsbChassis(Resource, false, false, "").Identity.InstrumentModel);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("INGIO_CHASSIS_MODEL", null);
+            }
+        }
+
+        [Fact]
         public void AMissingOrUnloadableLibraryIsAnInstallationError()
         {
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Keysight\RemotePxi\USBPxi\CurrentVersion", true))

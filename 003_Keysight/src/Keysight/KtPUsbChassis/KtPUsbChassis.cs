@@ -85,8 +85,8 @@ namespace Keysight.KtPUsbChassis
         /// </remarks>
         public KtPUsbChassis(string resourceName, bool idQuery, bool reset, String options)
         {
-            // The resource name must be stored before Initialize runs. The I/O setup splits it to
-            // find the hardware ID.
+            // The resource name is stored as passed. The I/O setup splits the session's resource
+            // descriptor, which Initialize resolves from it, to find the hardware ID.
             mResourceString = resourceName;
             Initialize(resourceName, idQuery, reset, options, LockType.AppDomain, "", 2000, 2000, 5000);
             FinalConstruct();
