@@ -139,7 +139,7 @@ namespace Keysight.ModularInstruments.Common.Sfp
         {
             value = 0.0;
             Match match = NumberPattern.Match(text.Replace("/div", string.Empty));
-            if (!match.Success || !double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.CurrentCulture, out value))
+            if (!match.Success || !double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
             {
                 return false;
             }
@@ -179,8 +179,8 @@ namespace Keysight.ModularInstruments.Common.Sfp
         {
             UnitMultiplier unit = ShownUnit(value);
             double shown = value / unit.Multiplier;
-            string number = ShowAllDigits ? shown.ToString("R", CultureInfo.CurrentCulture)
-                : shown.ToString(string.IsNullOrEmpty(ShortFormat) ? "G" + Math.Max(Digits, 1) : ShortFormat, CultureInfo.CurrentCulture);
+            string number = ShowAllDigits ? shown.ToString("R", CultureInfo.InvariantCulture)
+                : shown.ToString(string.IsNullOrEmpty(ShortFormat) ? "G" + Math.Max(Digits, 1) : ShortFormat, CultureInfo.InvariantCulture);
             string units = unit.DisplayUnits + (IsPerDiv ? "/div" : string.Empty);
             return units.Length == 0 ? number : number + " " + units;
         }

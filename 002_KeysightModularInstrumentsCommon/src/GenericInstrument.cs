@@ -230,7 +230,7 @@ namespace Keysight.ModularInstruments.Common.Sfp {
 			do {
                 // Determine whether previous address has been set.
                 if (previousAddress.Length > 0) {
-                    addrList.Simulation = false;
+                    addrList.Simulation = previousSimulation;
                     addrList.IsCancelled = false;
 
                     // Fill addrs with previous address. Note that 'previousAddress' is a semicolon delimted list of address for multiple instrument support ('previousAddress' variable is always a single address for one instrument support).

@@ -201,6 +201,8 @@ namespace Keysight.ModularInstruments.Common.Sfp
 				// The skin holds the font sizes and styles, the color scheme the colors.
 				SkinManager.Instance.CurrentSkin = Skin.Premium;
 				ccl.ColorSchemeManager.Instance.CurrentColorScheme = CurrentThemeName;
+				// The main window takes the skin's style by reference, so it follows later changes.
+				SkinManager.Instance.CurrentChrome = Chrome.TitleBarStyle;
 			}
 			catch (Exception ex)
 			{

@@ -23,10 +23,14 @@ namespace SwitchFrontPanel
             string address = args.Length > 0 ? args[0] : "";
             string options = args.Length > 1 ? args[1] : "";
             bool simulate = args.Length > 2 && bool.Parse(args[2]);
-            if (!window.DoStartup(address, options, simulate))
+            // Dialogs take the main window as owner, so the connection starts once it is shown.
+            window.Loaded += (sender, e) =>
             {
-                return 1;
-            }
+                if (!window.DoStartup(address, options, simulate))
+                {
+                    application.Shutdown(1);
+                }
+            };
             return application.Run(window);
         }
     }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Controls;
+using Microsoft.Win32;
 using Ivi.Driver;
 using Keysight.KtMSwitch;
 using Keysight.ModularInstruments.Common.Sfp;
@@ -53,10 +55,32 @@ namespace SwitchFrontPanel
             mPanel.Refresh();
         }
 
-        /// <summary>Every item of the standard menus is handled by the framework.</summary>
+        /// <summary>
+        /// Save As writes each port's closed channel ("p1ch3") to a file, one a line, and Load
+        /// opens all relays and closes those again; the framework handles every other item.
+        /// </summary>
         public override bool MenuHandler(MenuItem selectedItem)
         {
-            return false;
+            bool save = ActionCommonItemTags.FileSaveAs.Equals(selectedItem.Tag);
+            if (!save && !ActionCommonItemTags.FileLoad.Equals(selectedItem.Tag))
+            {
+                return false;
+            }
+            FileDialog dialog = save ? (FileDialog)new SaveFileDialog() : new OpenFileDialog();
+            dialog.Filter = "Switch state (*.txt)|*.txt";
+            if (dialog.ShowDialog() == true)
+            {
+                if (save)
+                {
+                    File.WriteAllLines(dialog.FileName, mDriver.ClosedChannels());
+                }
+                else
+                {
+                    mDriver.CloseChannels(File.ReadAllLines(dialog.FileName));
+                }
+                Refresh();
+            }
+            return true;
         }
     }
 
@@ -110,8 +134,8 @@ namespace SwitchFrontPanel
         }
 
         /// <summary>
-        /// Opens the switch. A simulated session reports the first model given, through the
-        /// driver's DriverSetup, unless the options name one themselves.
+        /// Opens the switch. A simulated session reports the first model given when the switch
+        /// supports it, through the driver's DriverSetup, unless the options name one themselves.
         /// </summary>
         public bool Initialize(string address, bool id, bool reset, bool simulation, string[] simModels, string[] slotList, string optional)
         {
@@ -124,7 +148,7 @@ namespace SwitchFrontPanel
             {
                 options.Add(optional);
             }
-            if (simulation && simModels.Length > 0 && !string.IsNullOrEmpty(simModels[0]) && (optional ?? "").IndexOf("DriverSetup", StringComparison.OrdinalIgnoreCase) < 0)
+            if (simulation && simModels.Length > 0 && mOwner.SupportedModels.Contains(simModels[0]) && (optional ?? "").IndexOf("DriverSetup", StringComparison.OrdinalIgnoreCase) < 0)
             {
                 options.Add("DriverSetup=Model=" + simModels[0]);
             }
@@ -179,10 +203,43 @@ namespace SwitchFrontPanel
             return Session.Utility.ErrorQuery();
         }
 
-        /// <summary>Logs a panel's read of the driver.</summary>
-        public void Log(string call)
+        /// <summary>The channel a common port (1 or 2) has closed; 0 when it is open.</summary>
+        public int ClosedChannel(int port)
         {
-            mOwner.AddCall(call, "");
+            Log("Route.GetBankState", port.ToString());
+            return Array.IndexOf(Session.Route.GetBankState(port), 1) + 1;
+        }
+
+        /// <summary>Each port's closed channel, as "p1ch3"; an open port has none.</summary>
+        public IEnumerable<string> ClosedChannels()
+        {
+            for (int port = 1; port <= 2; port++)
+            {
+                int channel = ClosedChannel(port);
+                if (channel > 0)
+                {
+                    yield return string.Format("p{0}ch{1}", port, channel);
+                }
+            }
+        }
+
+        /// <summary>Opens all relays, then closes the channels given.</summary>
+        public void CloseChannels(string[] channels)
+        {
+            mOwner.AddCall("Route.OpenAll", "");
+            Session.Route.OpenAll();
+            string list = string.Join(",", channels.Where(c => c.Trim().Length > 0));
+            if (list.Length > 0)
+            {
+                mOwner.AddCall("Route.CloseChannel", list);
+                Session.Route.CloseChannel(list);
+            }
+        }
+
+        /// <summary>Logs a panel's read of the driver.</summary>
+        public void Log(string call, string arguments)
+        {
+            mOwner.AddCall(call, arguments);
         }
     }
 }

@@ -24,19 +24,24 @@ namespace SwitchFrontPanel
         /// <summary>Reads the channels and the two banks' relays again.</summary>
         public void Refresh()
         {
+            // The self test refreshes from its worker thread; the controls are set on their own.
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(new System.Action(Refresh));
+                return;
+            }
             KtMSwitch session = mDriver.Session;
             if (session == null)
             {
                 return;
             }
-            mDriver.Log("Channels");
+            mDriver.Log("Channels", "");
             mChannels.ItemsSource = session.Channels.Select(c => c.Name).ToList();
             var lines = new string[2];
             for (int bank = 1; bank <= 2; bank++)
             {
-                mDriver.Log(string.Format("Route.GetBankState({0})", bank));
-                int closed = System.Array.IndexOf(session.Route.GetBankState(bank), 1);
-                lines[bank - 1] = string.Format("port{0}: {1}", bank, closed < 0 ? "open" : "ch" + (closed + 1));
+                int closed = mDriver.ClosedChannel(bank);
+                lines[bank - 1] = string.Format("port{0}: {1}", bank, closed == 0 ? "open" : "ch" + closed);
             }
             mPaths.Text = string.Join("\n", lines);
         }
