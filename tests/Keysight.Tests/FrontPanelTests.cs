@@ -31,6 +31,7 @@ namespace DriverTests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("IVI_CONFIG_STORE", null);
+            Environment.SetEnvironmentVariable("ABSIO_RESOURCES", null);
             File.Delete(storeFile);
         }
 
@@ -99,12 +100,51 @@ namespace DriverTests
             Assert.True(chassis.IsLogicalInstrument);
             Assert.Equal("Model=P6001A", chassis.Options);
             Assert.True(chassis.Simulate.Value);
-            // No VISA library on this machine: no instruments are found.
+            // The VISA stand-in's one module is no P6001A.
             Assert.Empty(finder.Modules);
 
             File.Delete(storeFile);
             finder.Find(new List<string>());
             Assert.Empty(finder.LogicalNames);
+        }
+
+        private const string VisaResources = "PXI0::CHASSIS1::SLOT2::INDEX0::INSTR=M9164A;PXI0::CHASSIS2::SLOT5::INDEX0::INSTR=M9165A;"
+            + "visa://labpc:4000/PXI0::CHASSIS1::SLOT7::INDEX0::INSTR=M9165A";
+
+        [Fact]
+        public void TheDeviceFinderListsTheLocalVisaInstrumentsOfTheGivenModels()
+        {
+            Environment.SetEnvironmentVariable("ABSIO_RESOURCES", VisaResources);
+            var finder = new DeviceFinder(new KeysightIviConfigStore(), "?*INSTR", null, "");
+            finder.Find(new List<string> { "M9165A" });
+            Module module = Assert.Single(finder.Modules);
+            Assert.Equal("PXI0::CHASSIS2::SLOT5::INDEX0::INSTR", module.ResourceName);
+            Assert.Equal("M9165A", module.Model);
+            Assert.Equal("5", module.SlotNo);
+            Assert.Equal("2", module.ChassisNo);
+            Assert.Equal("", module.AliasString);
+
+            finder.Find(new List<string>());
+            Assert.Equal(new[] { "M9164A", "M9165A" }, finder.Modules.Select(m => m.Model));
+
+            var usbFinder = new DeviceFinder(new KeysightIviConfigStore(), "USB?*INSTR", null, "");
+            usbFinder.Find(new List<string>());
+            Assert.Empty(usbFinder.Modules);
+        }
+
+        [Fact]
+        public void TheDeviceFinderListsOnlyTheRemoteServersInstruments()
+        {
+            Environment.SetEnvironmentVariable("ABSIO_RESOURCES", VisaResources);
+            var finder = new DeviceFinder(new KeysightIviConfigStore(), "?*INSTR", null, "");
+            finder.Find(new List<string> { "M9165A" }, "labpc", 4000);
+            Module module = Assert.Single(finder.RemoteModules);
+            Assert.Equal("visa://labpc:4000/PXI0::CHASSIS1::SLOT7::INDEX0::INSTR", module.ResourceName);
+            Assert.Equal("7", module.SlotNo);
+            Assert.Equal("1", module.ChassisNo);
+
+            finder.Find(new List<string>(), "otherpc", 4000);
+            Assert.Empty(finder.RemoteModules);
         }
 
         [Fact]
