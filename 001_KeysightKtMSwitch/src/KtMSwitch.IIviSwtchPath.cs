@@ -14,7 +14,7 @@ namespace Keysight.KtMSwitch
         #region IIviSwtchPath Members
 
         /// <summary>
-        /// Always false. The switch is never reported as debounced.
+        /// Always true, as WaitForDebounce returns at once.
         /// </summary>
         [DriverProperty]
         [Simulation(SimulationMode.Manual)]
@@ -27,7 +27,7 @@ namespace Keysight.KtMSwitch
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    retVal = false;
+                    retVal = true;
                     PollInstrumentErrors();
                 }
                 return retVal;
@@ -136,8 +136,8 @@ namespace Keysight.KtMSwitch
                 {
                     throw new ArgumentNullException("channel1");
                 }
-                // Always a single element holding the whole comma-joined path string.
-                retVal = new string[] { _GetPath(channel1, channel2) };
+                // One element for each leg of the comma-joined path string.
+                retVal = _GetPath(channel1, channel2).Split(',');
                 PollInstrumentErrors();
             }
             return retVal;

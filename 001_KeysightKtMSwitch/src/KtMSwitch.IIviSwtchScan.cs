@@ -1048,6 +1048,7 @@ namespace Keysight.KtMSwitch
 		        ((IIviSwtchScan)this).Abort();
 
                 PollInstrumentErrors();
+                throw new MaxTimeExceededException("The scan did not complete within the maximum time.");
             }
         }
 

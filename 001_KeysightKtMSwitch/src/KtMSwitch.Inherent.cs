@@ -482,8 +482,7 @@ namespace Keysight.KtMSwitch
             using (AcquireLock())
             {
                 CheckDisposed();
-                // ResetVars is empty, so a reset changes no driver state. Only the hardware reset
-                // below does anything.
+                // ResetVars forgets the recorded paths, as the hardware reset below opens them.
                 ResetVars();
 
                 if (Session.InitOptions.SimulationEnabled)
@@ -509,12 +508,8 @@ namespace Keysight.KtMSwitch
         [NimbusCompilerModified]
         void IIviDriverUtility.Reset()
         {
-            // Reset never touches the hardware. It only runs the empty ResetVars.
-            using (AcquireLock())
-            {
-                CheckDisposed();
-                ResetVars();
-            }
+            // There are no defaults to apply, so a reset is the same as a reset with defaults.
+            ((IIviDriverUtility)this).ResetWithDefaults();
         }
 
         /// <summary>

@@ -394,7 +394,8 @@ namespace Keysight.KtMSwitch
 
         /// <summary>
         /// Removes the single recorded path whose end points match the two channels in either
-        /// order, and frees its physical names. Throws NoSuchPathException if no such path exists.
+        /// order, opens its relay and frees its physical names. Throws NoSuchPathException if no such
+        /// path exists.
         /// </summary>
         bool _Disconnect(string bstrChannel1, string bstrChannel2)
         {
@@ -438,6 +439,8 @@ namespace Keysight.KtMSwitch
                         m_rgPathsInUse.RemoveAt(i);
                         for (int j = 0; j < rgChannelNames.Count; j++)
                         {
+                            // Each name is "p<port>ch<n>", so its port's bank holds the relay.
+                            ((IKtMSwitchRoute)this).OpenBank(rgChannelNames[j][1] - '0');
                             m_mapPhysicalChannelsInUse.Remove(rgChannelNames[j]);
                         }
                         return true;
@@ -722,11 +725,14 @@ namespace Keysight.KtMSwitch
         }
 
         /// <summary>
-        /// Clears only the recorded paths and names. No hardware call is made, so closed relays
-        /// stay as they are.
+        /// Opens the relay of each recorded path, then clears the recorded paths and names.
         /// </summary>
         int DisconnectAll()
         {
+            foreach (string strPhysicalChannel in m_mapPhysicalChannelsInUse.Keys)
+            {
+                ((IKtMSwitchRoute)this).OpenBank(strPhysicalChannel[1] - '0');
+            }
             m_rgPathsInUse.Clear();
             m_mapPhysicalChannelsInUse.Clear();
             return 0;
@@ -1088,6 +1094,7 @@ namespace Keysight.KtMSwitch
 
         internal void ResetVars()
         {
+            DisconnectAll();
         } 
   
        internal void FinalConstruct() 

@@ -112,4 +112,9 @@ namespace Ivi.Driver
     {
         public OperationNotSupportedException(string message) : base(message) { }
     }
+
+    public class MaxTimeExceededException : Exception
+    {
+        public MaxTimeExceededException(string message) : base(message) { }
+    }
 }

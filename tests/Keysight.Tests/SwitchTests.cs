@@ -109,9 +109,12 @@ namespace DriverTests
             Assert.Equal(PathCapability.ResourceInUse, path.CanConnect("ch4", "port2"));
             path.Disconnect("port1", "ch3");
             Assert.Throws<NoSuchPathException>(() => path.GetPath("ch3", "port1"));
+            Assert.False(driver.Route.IsChannelClosed("p1ch3"));
+            Assert.True(driver.Route.IsChannelClosed("p2ch5"));
             path.DisconnectAll();
             Assert.Equal(PathCapability.Available, path.CanConnect("ch4", "port2"));
-            Assert.False(path.IsDebounced);
+            Assert.False(driver.Route.IsChannelClosed("p2ch5"));
+            Assert.True(path.IsDebounced);
             path.WaitForDebounce(PrecisionTimeSpan.FromMilliseconds(10));
             Assert.Throws<OperationNotSupportedException>(() => path.SetPath(new[] { "ch1->port1" }));
         }
@@ -178,7 +181,7 @@ namespace DriverTests
             scan.Continuous = true;
             scan.Initiate();
             Assert.Throws<Exception>(() => scan.SendSoftwareTrigger());
-            scan.WaitForScanComplete(PrecisionTimeSpan.FromMilliseconds(20));
+            Assert.Throws<MaxTimeExceededException>(() => scan.WaitForScanComplete(PrecisionTimeSpan.FromMilliseconds(20)));
             Assert.False(scan.IsScanning);
             scan.Initiate();
             scan.Abort();
@@ -249,11 +252,10 @@ namespace DriverTests
         public void UtilityResetsTheModuleAndAnswersInSimulation()
         {
             KtMSwitch driver = OpenModule();
-            driver.Route.CloseChannel("p1ch3");
+            ((IIviSwtch)driver).Path.Connect("ch3", "port1");
             driver.Utility.Reset();
-            Assert.True(driver.Route.IsChannelClosed("p1ch3"));
-            driver.Utility.ResetWithDefaults();
             Assert.False(driver.Route.IsChannelClosed("p1ch3"));
+            Assert.Throws<NoSuchPathException>(() => ((IIviSwtch)driver).Path.GetPath("ch3", "port1"));
             Assert.Throws<OperationNotSupportedException>(() => driver.Utility.SelfTest());
             Assert.Throws<OperationNotSupportedException>(() => driver.Utility.ErrorQuery());
             Assert.Throws<OperationNotSupportedException>(() => driver.Utility.Disable());
