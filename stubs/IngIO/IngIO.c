@@ -175,13 +175,13 @@ EXPORT int ingGetFanCount(const char *id, unsigned *count)
     return NONE;
 }
 
-/* Fans are numbered from 1; in auto mode they turn at a speed of their own. */
+/* Fans are numbered from 0; in auto mode they turn at a speed of their own. */
 EXPORT int ingGetFanSpeed(const char *id, unsigned fan, double *rpm)
 {
     CHECK_ID(id);
-    if (fan < 1 || fan > FANS)
+    if (fan >= FANS)
         return BAD_DATA;
-    *rpm = (fan_auto ? 2400.0 : 1200.0 * fan_level) + 15.0 * fan;
+    *rpm = (fan_auto ? 2400.0 : 1200.0 * fan_level) + 15.0 * (fan + 1);
     return NONE;
 }
 

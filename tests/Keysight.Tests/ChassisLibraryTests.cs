@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Ivi.Driver;
 using ingIOLib;
 using Keysight.KtPUsbChassis;
@@ -52,7 +53,7 @@ namespace DriverTests
             {
                 Assert.Equal("Keysight Technologies", driver.Identity.InstrumentManufacturer);
                 Assert.Equal("P6001A", driver.Identity.InstrumentModel);
-                Assert.Equal("0,2", driver.Identity.InstrumentFirmwareRevision);
+                Assert.Equal("5.0.7", driver.Identity.InstrumentFirmwareRevision);
                 Assert.Equal("MY56001234", driver.System.SerialNumber);
                 Assert.False(driver.DriverOperation.Simulate);
                 driver.Close();
@@ -94,7 +95,11 @@ namespace DriverTests
             Assert.Equal(IngotInterface.Error.DLL_REGISTRY_NOT_FOUND, new IngotInterface().LoadLibrary());
             Assert.StartsWith("IVI driver installation corrupt", Assert.Throws<KtPUsbChassisException>(() => Open()).Message);
             RegisterLibrary("/nonexistent/libIngIO.so");
-            Assert.Equal(IngotInterface.Error.DLL_NOT_FOUND, new IngotInterface().LoadLibrary());
+            var unloaded = new IngotInterface();
+            Assert.Equal(IngotInterface.Error.DLL_NOT_FOUND, unloaded.LoadLibrary());
+            uint direction, line;
+            bool inverted;
+            Assert.Equal((int)IngotInterface.Error.DLL_NOT_FOUND, unloaded.ingGetTriggerSettings(new StringBuilder("CH0001"), 8, out direction, out line, out inverted));
             Assert.StartsWith("IVI driver installation corrupt", Assert.Throws<KtPUsbChassisException>(() => Open()).Message);
         }
 
@@ -104,6 +109,7 @@ namespace DriverTests
             KtPUsbChassis driver = Open();
             Assert.Equal(new[] { "Fan1", "Fan2", "Fan3", "Fan4" }, driver.Fans.Select(f => f.Name));
             Assert.Equal(2445.0, driver.Fans["Fan3"].RPM);
+            Assert.Equal(2460.0, driver.Fans["Fan4"].RPM);
             Assert.True(driver.Fans.Auto);
             driver.Fans.Auto = false;
             Assert.False(driver.Fans.Auto);

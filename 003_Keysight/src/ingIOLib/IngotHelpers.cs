@@ -302,6 +302,14 @@ namespace ingIOLib
             return (int)IngotInterface.Error.DLL_NOT_FOUND;
         }
 
+        public static int ingGetTriggerSettingsNoDLL(StringBuilder uniqueID, uint extTrigger, out uint direction, out uint intTrigger, out bool inverted)
+        {
+            direction = 0;
+            intTrigger = 0;
+            inverted = false;
+            return (int)IngotInterface.Error.DLL_NOT_FOUND;
+        }
+
         public static int ingGetInternalTriggerStatusNoDLL(StringBuilder uniqueID, out uint status)
         {
             status = 0;

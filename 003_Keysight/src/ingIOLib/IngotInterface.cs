@@ -622,7 +622,7 @@ namespace ingIOLib
             ingStoreLicenseData = IngotHelpers.ingStoreLicenseDataNoDLL;
             ingGetLicenseData = IngotHelpers.ingGetLicenseDataNoDLL;
             ingSetTrigger = IngotHelpers.ingSetTriggerNoDLL;
-            ingGetInternalTriggerStatus = IngotHelpers.ingGetInternalTriggerStatusNoDLL;
+            ingGetTriggerSettings = IngotHelpers.ingGetTriggerSettingsNoDLL;
             ingGetInternalTriggerStatus = IngotHelpers.ingGetInternalTriggerStatusNoDLL;
             ingSetFanSpeed = IngotHelpers.ingSetFanSpeedNoDLL;
             ingGetFanSpeed = IngotHelpers.ingGetFanSpeedNoDLL;

@@ -201,8 +201,8 @@ namespace Keysight.KtPUsbChassis
             {//Should not fail, but check
                 throw new KtPUsbChassisException(ERROR_IO_API);
             }
-            //Build FW revision string
-            Session.InstrumentFirmwareRevision = String.Format("{0},{1}", maj,min);
+            //FW revision string as the hardware reports it
+            Session.InstrumentFirmwareRevision = IDString.ToString();
 
         }
 
@@ -271,9 +271,8 @@ namespace Keysight.KtPUsbChassis
 
             err = (ingIOLib.IngotInterface.Error)_ingotInterface.ingGetChassisInfo(_hwID, serialBuf, softwareRev, modelBuf, out errorCode, out numModules);
             // FPGA_NOT_RUNNING does not abort initialization. The serial number and model are
-            // still recorded, and only the PXI module query below is skipped. Only the three error
-            // codes tested below throw. Any other result lets initialization carry on with
-            // whatever the buffers hold.
+            // still recorded, and only the PXI module query below is skipped. Any other error
+            // throws.
             if ((err != ingIOLib.IngotInterface.Error.NONE) && (err != ingIOLib.IngotInterface.Error.FPGA_NOT_RUNNING))
             {
                 //Throws specific managed exceptions to signal the driver something is wrong
@@ -290,6 +289,10 @@ namespace Keysight.KtPUsbChassis
                 else if (err == ingIOLib.IngotInterface.Error.DATA_STRUCTURE_NOT_INITIALIZED)
                 {
                     throw new KtPUsbChassisException("Chassis configuration data is invalid or uninitialized. Please contact Keysight customer support.");
+                }
+                else
+                {
+                    throw new KtPUsbChassisException(ERROR_IO_API);
                 }
             }
 

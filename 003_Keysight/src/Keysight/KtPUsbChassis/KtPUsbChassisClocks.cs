@@ -163,10 +163,9 @@ namespace Keysight.KtPUsbChassis
                     }
                     else
                     {
-                        // The integer status that the hardware getter returns is ignored here, so
-                        // a failed read returns whatever the out parameter holds and does not
-                        // throw.
-                        rfg(_usbChassisDriver._hwID, out result);
+                        // A nonzero status from the hardware getter means the read failed.
+                        if (rfg(_usbChassisDriver._hwID, out result) != 0)
+                            throw new KtPUsbChassisException("Unable to read clock state.");
                     }
 
                     PollInstrumentErrors();
@@ -183,8 +182,9 @@ namespace Keysight.KtPUsbChassis
                         UpdateCacheValue(value);
                     else
                     {
-                        // As in the getter, the status code of the setter is discarded.
-                        rfs(_usbChassisDriver._hwID, value);
+                        // As in the getter, a nonzero status means the write failed.
+                        if (rfs(_usbChassisDriver._hwID, value) != 0)
+                            throw new KtPUsbChassisException("Unable to set clock state.");
                     }
                     PollInstrumentErrors();
                 }

@@ -62,11 +62,10 @@ namespace Keysight.KtPUsbChassis
 
             _ingotInterface = _usbChassisDriver._ingotInterface;
 
-            // The fourth character of the name, which is the digit after "Fan", is converted to a
-            // number by subtracting the code of '0'. For example "Fan3" gives 51 - 48 = 3. Only
-            // single-digit fan numbers work, and the number stays one-based, as the names are
-            // created.
-            index = (UInt32)this.PhysicalName[3] - 48;
+            // The fourth character of the name, which is the digit after "Fan", is converted to the
+            // zero-based number the hardware uses by subtracting the code of '1'. For example
+            // "Fan3" gives 51 - 49 = 2. Only single-digit fan numbers work.
+            index = (UInt32)this.PhysicalName[3] - 49;
         }
         #endregion
 

@@ -102,8 +102,7 @@ namespace Keysight.KtPUsbChassis
         /// <summary>
         /// Changes only the routed line. The fresh read first keeps the port's current direction
         /// and inversion, so writing them back leaves both unchanged. The cached index is updated
-        /// only when the hardware returns 0, so a failed write leaves the old value and raises no
-        /// error.
+        /// only when the hardware returns 0; a failed write leaves the old value and throws.
         /// </summary>
         private void SetInternalTriggerIndex(Trigger trig)
         {
@@ -115,6 +114,10 @@ namespace Keysight.KtPUsbChassis
             if (0 == _ingotInterface.ingSetTrigger(_usbChassisDriver._hwID, m_extTrigIndex, m_trigDirection, trigIndex, m_inverted))
             {
                 m_intTrigIndex = trigIndex;
+            }
+            else
+            {
+                throw new KtPUsbChassisException("Failed to set trigger route.");
             }
         }
 

@@ -55,10 +55,8 @@ namespace Keysight.KtPUsbChassis
             }
             else
             {
-                // Only the last digit is used, so a slot of 10 or more would be read as its final
-                // digit, for example M12 becomes slot 2.
-                char lastChar = nameSects[0][nameSects[0].Length - 1];
-                slot = (uint)Char.GetNumericValue(lastChar);
+                // All digits after the M give the slot, for example M12 is slot 12.
+                slot = uint.Parse(nameSects[0].Substring(1));
             }
             IngotInterface.ADC thisADCIndex = IngotInterface.ADC.VOLTAGE_1;
             // Order matters: the checks are substring tests, so "B1_1_0" matches "1_0" first. A
