@@ -379,6 +379,9 @@ namespace Keysight.ModularInstruments.Common.Sfp
                     }
                     if (!double.IsNaN(top) && !double.IsNaN(left) && !double.IsNaN(height) && !double.IsNaN(width))
                     {
+                        // Manual, so the startup location applied after SourceInitialized keeps
+                        // the restored position.
+                        this.WindowStartupLocation = WindowStartupLocation.Manual;
                         this.Top = top;
                         this.Left = left;
                         // Height and Width take effect only when SizeToContent is Manual, as with

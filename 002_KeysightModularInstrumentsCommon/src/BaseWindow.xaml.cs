@@ -14,11 +14,12 @@ namespace Keysight.ModularInstruments.Common.Sfp
         public BaseWindow()
         {
             // currentStyle is static, so a new window picks up the last font chosen by any window.
-            // The font is applied only if a style resource with that name exists.
+            // The font is applied only if a style resource with that name exists. SetFont takes the
+            // size name inside the style name, such as "Huge" in "DefaultWindowHugeFont".
             Style speStyle = TryFindResource(currentStyle) as Style;
             if (speStyle != null)
             {
-                SetFont(currentStyle);
+                SetFont(currentStyle.Replace("DefaultWindow", "").Replace("Font", ""));
             }
             // enable showing window in task bar. To show the window in task bar, one has to have an entry in the shortcut in Windows start menu
             ShowInTaskbar = true;

@@ -391,9 +391,9 @@ namespace Keysight.ModularInstruments.Common.Sfp
             bool isBusy = false;
             Exception getBusyException = null;
             bool isUserTimeout = false;
-            // The first deadline is a fixed tick offset from now; any extension is set separately
-            // in the timeout branch. Environment.TickCount is in milliseconds.
-            int timeoutTickCount = Environment.TickCount + 58981500;
+            // The first deadline is 90 seconds from now, as is any extension set in the timeout
+            // branch. Environment.TickCount is in milliseconds.
+            int timeoutTickCount = Environment.TickCount + (90 * 1000);
 
             WaitMessage waitMessage = new WaitMessage()
             {
@@ -413,7 +413,8 @@ namespace Keysight.ModularInstruments.Common.Sfp
             // decide whether an error is shown afterwards.
             while (isBusyDelegate(ref isBusy, ref getBusyException))
             {
-                if (Environment.TickCount > timeoutTickCount)
+                // The difference stays right when the tick count wraps.
+                if (Environment.TickCount - timeoutTickCount > 0)
                 {
                     // A CloseAction.OK result moves the deadline to 90 seconds (90 * 1000 ms) past
                     // now. Any other result ends the loop with isUserTimeout set.

@@ -246,10 +246,8 @@ namespace Keysight.ModularInstruments.Common.Sfp {
                     try {
                         // open session
                         AbsIO.viOpenDefaultRM(out defaultRM);
-                        // viOpen is given the whole semicolon-joined previousAddress, not one
-                        // element of addrs, so with several instruments the slot probe sees the
-                        // full list as one resource string.
-                        AbsIO.viOpen(defaultRM, previousAddress, 0, 100, out session);
+                        // The slot is probed on the first address of the list.
+                        AbsIO.viOpen(defaultRM, mirrorAddress[0], 0, 100, out session);
 
                         // read template slot number
                         int attrStat, retVal;
@@ -265,6 +263,7 @@ namespace Keysight.ModularInstruments.Common.Sfp {
 
                         // close session
                         AbsIO.viClose(session);
+                        AbsIO.viClose(defaultRM);
 
                     } catch (Exception e) {
                         // display error (cannot fatally stop)
@@ -313,8 +312,10 @@ namespace Keysight.ModularInstruments.Common.Sfp {
                             mInstrFinder.LaunchLiveSfp(addrList.LiveSfpEventName);
                             addrList.IsCancelled = true;
                         }
-                    }catch{
-
+                    }catch (Exception e) {
+                        // A launch that fails is reported, and the instrument is not opened here.
+                        ErrorReporter.ReportError(e);
+                        addrList.IsCancelled = true;
                     }
 
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Ivi.ConfigServer.Interop;
 using Keysight.ModularInstruments.Common.Sfp;
 using Keysight.ModularInstruments.Common.Sfp.Ivi;
@@ -68,6 +69,28 @@ namespace DriverTests
             Assert.Null(afterDelete.GetSession("MySwitch"));
             Assert.Null(afterDelete.GetHardwareAsset("MySwitch"));
             Assert.Equal(1, afterDelete.ConfigStore.DriverSessions.Count);
+
+            // While another holder keeps the store's lock, both directions time out as such.
+            using (var held = new ManualResetEvent(false))
+            using (var release = new ManualResetEvent(false))
+            {
+                var holder = new Thread(() =>
+                {
+                    using (var mutex = new Mutex(false, "{C2F098F6-B74B-4F5B-A3A1-7B9E2CCD6F35}"))
+                    {
+                        mutex.WaitOne();
+                        held.Set();
+                        release.WaitOne();
+                        mutex.ReleaseMutex();
+                    }
+                });
+                holder.Start();
+                held.WaitOne();
+                Assert.StartsWith("Timeout", Assert.Throws<Exception>(() => afterDelete.Load()).Message);
+                Assert.StartsWith("Timeout", Assert.Throws<Exception>(() => afterDelete.Save()).Message);
+                release.Set();
+                holder.Join();
+            }
         }
 
         [Fact]

@@ -145,19 +145,19 @@ namespace Keysight.ModularInstruments.Common.Sfp.Controls
 
         public  System.Windows.Input.ICommand CloseBarCommand { get
             {
-                // Created once and reused, bound to the instance that first requested it.
+                // Created once for each bar and bound to it.
                 if (mCloseCommand == null) mCloseCommand = new RelayCommand(CloseErrorBar);
                 return mCloseCommand;
             }
         }
 
         /// <summary>
-        /// These fields are static, so every MessageBar instance shares the same messages,
-        /// visibility, maximum and close command.
+        /// The messages and maximum are static, so every MessageBar instance shares them; each bar
+        /// has its own visibility and close command.
         /// </summary>
         private static readonly IList<string> mMessageBarList = new List<string>();
-        private static RelayCommand mCloseCommand;
-        private static Visibility mMessageBarVisibility = Visibility.Collapsed;
+        private RelayCommand mCloseCommand;
+        private Visibility mMessageBarVisibility = Visibility.Collapsed;
         private static int mMaxErrorsToDisplay = 1;
 
         public event PropertyChangedEventHandler PropertyChanged;

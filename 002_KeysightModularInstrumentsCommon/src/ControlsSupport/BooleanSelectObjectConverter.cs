@@ -44,15 +44,16 @@ namespace Keysight.ModularInstruments.Common.Sfp.ControlsSupport
 
                 if (targetType == typeof (double))
                 {
-                    // Parsing uses the current thread culture, not the culture argument, so
-                    // decimal separators depend on the machine.
-                    return double.Parse(split[index]);
+                    // The parameter is written in XAML, so it is parsed with the invariant culture.
+                    return double.Parse(split[index], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 if (targetType == typeof (GridLength))
                 {
-                    // Any text containing "*" gives a single star, so "2*" still becomes 1*.
-                    return split[index].Contains("*") ? mStar : new GridLength(Double.Parse(split[index]));
+                    // "*" gives a single star, "2*" a weighted star and a number a pixel length.
+                    return split[index].Trim() == "*" ? mStar : split[index].Contains("*")
+                        ? new GridLength(Double.Parse(split[index].Replace("*", ""), System.Globalization.CultureInfo.InvariantCulture), GridUnitType.Star)
+                        : new GridLength(Double.Parse(split[index], System.Globalization.CultureInfo.InvariantCulture));
                 }
 
                 // Any other target type is parsed as an enum name, ignoring case; a parse failure

@@ -31,12 +31,12 @@ namespace Keysight.ModularInstruments.Common.Sfp.ControlsSupport
         }
 
         /// <summary>
-        /// Returns only the new characters, not the text they would be merged into, so
-        /// IsValidPartial judges the typed or pasted piece on its own.
+        /// Returns the text as it would be with the new characters in place of the selection, so
+        /// IsValidPartial judges the whole result.
         /// </summary>
         protected string GetNewText(string newChars)
         {
-            string newText = newChars;
+            string newText = Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, newChars ?? "");
             return newText;
         }
 

@@ -162,14 +162,13 @@ namespace Keysight.ModularInstruments.Common.Sfp.ControlsSupport
             }
             else 
             {
-                // With no units, UNIT_NONE's multiplier is used in doEnd, while the label still
-                // shows currentUnits.
+                // The label shows currentUnits, so doEnd uses its multiplier too.
                 if (theUnitList.Count == 1) {
                     SelectedUnits = currentUnits;
                 }
                 else
                 {
-                    SelectedUnits = UnitMultiplier.UNIT_NONE;
+                    SelectedUnits = currentUnits;
                 }
 
                 labelUnits.Content = currentUnits.DisplayUnits;

@@ -20,11 +20,12 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
 
         /// <summary>
         /// This constructor sets neither DataContext nor mCommonInstrument, so the bindings show
-        /// nothing and the image click handler has no instrument.
+        /// nothing and clicking the image does nothing.
         /// </summary>
         public About()
         {
             UseLayoutRounding = true;
+            Commands = new ObservableCollection<object>();
             InitializeComponent();
         }
 
@@ -139,9 +140,9 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
         // Enable/disable Identify mode by single clicking the Keysight image
         private void _applicationImage_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if ((e.ChangedButton == MouseButton.Left) && (e.ButtonState == MouseButtonState.Pressed))
+            // mCommonInstrument is set only by the instrument constructor.
+            if ((mCommonInstrument != null) && (e.ChangedButton == MouseButton.Left) && (e.ButtonState == MouseButtonState.Pressed))
             {
-                // mCommonInstrument is set only by the instrument constructor.
                 mCommonInstrument.IsIdentifyEnabled = !mCommonInstrument.IsIdentifyEnabled;
             }
         }

@@ -126,9 +126,9 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
                 RemoteServerName = (match.Success ? match.Groups["Name"].Value : string.Empty);
 
                 match = Regex.Match(options, ".*VisaSocketServerPort *= *(?<Port>[^,\\s]*).*$", matchOptions);
-                // A port value that is not an integer makes Int32.Parse throw. Nothing in this
-                // method catches it.
-                RemoteServerPort = match.Success ? Int32.Parse(match.Groups["Port"].Value) : DEFAULT_SOCKET_PORT;
+                // A port value that is empty or not an integer gives the default port.
+                int port;
+                RemoteServerPort = match.Success && Int32.TryParse(match.Groups["Port"].Value, out port) ? port : DEFAULT_SOCKET_PORT;
             }
         }
 
@@ -280,7 +280,7 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
 
             RegexOptions matchOptions = RegexOptions.IgnoreCase | RegexOptions.CultureInvariant;
 
-            options = Regex.Replace(options, "(VisaSocketServerName|VisaSocketServerPort) *= *[^,\\s]* *[,$]", "", matchOptions);
+            options = Regex.Replace(options, "(VisaSocketServerName|VisaSocketServerPort) *= *[^,\\s]* *(,|$)", "", matchOptions);
             if (IsSelectionStyleRemote)
             {
                 options = String.Format("VisaSocketServerName={0}, VisaSocketServerPort={1}, {2}", RemoteServerName, RemoteServerPort, options);

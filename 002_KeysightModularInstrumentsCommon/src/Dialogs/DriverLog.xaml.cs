@@ -269,11 +269,14 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
 					{
 						tw = new StreamWriter( filename );
 						tw.WriteLine( this.mCalls );
-						if ( tw != null ) tw.Close();
 					}
 					catch ( Exception e )
 					{
 						ErrorReporter.ReportError( "Error writing to file.  " + e.Message );
+					}
+					finally
+					{
+						if ( tw != null ) tw.Close();
 					}
 				}
 			}
@@ -300,6 +303,7 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
 		private void DoClear()
 		{
 			this.mInstr.ClearHistory();
+			this.mCalls = "";
 			this.textBox1.Clear();
 			this.textBox1.Text = "";
 		}

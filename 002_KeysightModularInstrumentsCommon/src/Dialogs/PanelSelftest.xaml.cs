@@ -107,6 +107,10 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
 			// result and theMessage are written by bgw_DoWork and read here only after the worker
 			// has finished.
 			this.textBoxResults.AppendText(this.theMessage + "\n");
+			if (null != e.Error)
+			{
+				this.textBoxResults.AppendText("Self test failed: " + e.Error.Message + "\n");
+			}
 
 			//Handle selftest failure
 			if (0 != this.result)
@@ -191,14 +195,12 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
 
 					try
 					{
-						System.IO.TextWriter tw = new System.IO.StreamWriter(filename);
-						if (tw != null)
+						using (System.IO.TextWriter tw = new System.IO.StreamWriter(filename))
 						{
 							StringBuilder str = new StringBuilder(this.textBoxResults.Text);
 							// Converts the box's bare newlines to CRLF for the text file.
 							str.Replace("\n", "\r\n");
 							tw.WriteLine(str.ToString());
-							tw.Close();
 						}
 					}
 					catch (Exception ex)

@@ -87,15 +87,13 @@ namespace Keysight.ModularInstruments.Common.Sfp.Ivi
 
         public void Load(string location)
         {
+            // Waits at most one second, before the try, so a timeout releases no mutex.
+            if (!mResourceLock.WaitOne(IVI_CONFIG_STORE_LOCK_TIMEOUT_MS))
+            {
+                throw new Exception("Timeout out trying to acquire lock for IVI Configuration Store");
+            }
             try
             {
-                // Waits at most one second; on timeout the exception still reaches the finally,
-                // which calls ReleaseMutex on a mutex this thread does not own.
-                if (!mResourceLock.WaitOne(IVI_CONFIG_STORE_LOCK_TIMEOUT_MS))
-                {
-                    throw new Exception("Timeout out trying to acquire lock for IVI Configuration Store");
-                }
-
                 if (IsLoaded)
                 {
                     // Close replaces the store with a fresh empty object, so the deserialize below
@@ -138,13 +136,12 @@ namespace Keysight.ModularInstruments.Common.Sfp.Ivi
 
         public void Save(string location)
         {
+            if (!mResourceLock.WaitOne(IVI_CONFIG_STORE_LOCK_TIMEOUT_MS))
+            {
+                throw new Exception("Timeout out trying to acquire lock for IVI Configuration Store");
+            }
             try
             {
-                if (!mResourceLock.WaitOne(IVI_CONFIG_STORE_LOCK_TIMEOUT_MS))
-                {
-                    throw new Exception("Timeout out trying to acquire lock for IVI Configuration Store");
-                }
-
                 if (string.IsNullOrEmpty(location))
                 {
                     throw new Exception("Save() failed -- location is null/empty");

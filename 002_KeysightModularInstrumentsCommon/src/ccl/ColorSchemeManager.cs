@@ -163,9 +163,7 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl
                     }
                     else
                     {
-                        // The second argument fills ParamName. The {0} placeholder is not
-                        // formatted.
-                        throw new ArgumentException("The color scheme {0} does not exist", value);
+                        throw new ArgumentException(string.Format("The color scheme {0} does not exist", value));
                     }
                 }
             }
@@ -263,13 +261,12 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl
                 }
                 else
                 {
-                    // The placeholders in these messages are never filled in.
-                    throw (new ArgumentException("The color scheme {0} exists but does not have a Brush named: {1}. You can only set brush values for brushes currently found in the color scheme"));
+                    throw (new ArgumentException(string.Format("The color scheme {0} exists but does not have a Brush named: {1}. You can only set brush values for brushes currently found in the color scheme", colorSchemeName, brushName)));
                 }
             }
             else
             {
-                throw(new ArgumentException("The color scheme {0} does not exist. You can only set brush values for existing color schemes"));
+                throw(new ArgumentException(string.Format("The color scheme {0} does not exist. You can only set brush values for existing color schemes", colorSchemeName)));
             }
         }
 

@@ -111,8 +111,7 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl
                 }
                 else
                 {
-                    // XP is the fallback for any platform ID the switch does not name, and for an
-                    // NT minor version of 6 other than 0 or 1.
+                    // XP is the fallback for any platform ID the switch does not name.
                     Common.Platform retVal = Common.Platform.XP;
                     switch (Environment.OSVersion.Platform)
                     {
@@ -135,8 +134,8 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl
                                 {
                                     retVal = Common.Platform.Vista;
                                 }
-                                //Windows 7
-                                if (Environment.OSVersion.Version.Minor == 1)
+                                //Windows 7, and 8 or 8.1 (minor 2 or 3)
+                                if (Environment.OSVersion.Version.Minor >= 1)
                                 {
                                     retVal = Common.Platform.Windows7;
                                 }

@@ -47,7 +47,8 @@ namespace Keysight.ModularInstruments.Common.Sfp.Controls.FileInputControl
 
         private void TargetPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            mIsSelectedAtPreviewMouseDown = true;
+            // Set only when an earlier single click on the target is still remembered.
+            mIsSelectedAtPreviewMouseDown = mIsSelectedAtMouseDown;
         }
 
         /// <summary>
@@ -74,9 +75,8 @@ namespace Keysight.ModularInstruments.Common.Sfp.Controls.FileInputControl
 
         private void TargetMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // The timer is only created after a first click whose preview and bubbling down events
-            // both fired with ClickCount 1; a second such click inside the interval leaves both
-            // flags set when the timer fires.
+            // The timer is only created on a second single click that follows an earlier one; a
+            // double-click inside the interval clears both flags before the timer fires.
             if (mIsSelectedAtPreviewMouseDown && mIsSelectedAtMouseDown)
             {
                 // Waits one system double-click interval so a quick double-click arrives as

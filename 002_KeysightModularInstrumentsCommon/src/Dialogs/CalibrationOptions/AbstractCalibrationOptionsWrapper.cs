@@ -38,7 +38,7 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs.CalibrationOptions
 
         #region Board
         /// <summary>
-        /// Both dialogs report any exception from this as a wrong password and keep their changes
+        /// Both dialogs show the message of any exception from this and keep their changes
         /// pending.
         /// </summary>
         public abstract void CalibrationWriteSettings(string model, string passphrase);

@@ -248,20 +248,22 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs.CalibrationOptions
             try
             {
                 // The new passphrase is handed to the wrapper first, then the write is made with
-                // the current passphrase. Any exception from either call is shown as a wrong old
-                // password, whatever its cause.
+                // the current passphrase. Any exception from either call is shown with its
+                // message.
                 mDriver.CalibrationModulePassphrase(ModuleName, NewCalPassPhrase);
                 mDriver.CalibrationWriteSettings(ModuleName, CalPassPhrase);
 
+                // Later writes are made with the new passphrase.
+                CalPassPhrase = NewCalPassPhrase;
                 PasswordChangeMessage = "Password Changed!";
                 PasswordMessageVisibility = Visibility.Visible;
                 // TryFindResource returns null when the key is missing, and the message then has
                 // no brush.
                 PasswordMessageColor = Application.Current.TryFindResource("GreenIndicatorBrush") as Brush;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                PasswordChangeMessage = "Incorrect old password";
+                PasswordChangeMessage = "Password not changed: " + ex.Message;
                 PasswordMessageVisibility = Visibility.Visible;
                 PasswordMessageColor = Application.Current.TryFindResource("OrangeIndicatorBrush") as Brush;
             }
@@ -317,9 +319,9 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs.CalibrationOptions
                 mIsDirty = false;
                 PasswordMessageVisibility = Visibility.Collapsed;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                PasswordChangeMessage = "Incorrect password";
+                PasswordChangeMessage = "Settings not written: " + ex.Message;
                 PasswordMessageVisibility = Visibility.Visible;
                 PasswordMessageColor = Application.Current.TryFindResource("OrangeIndicatorBrush") as Brush;
             }

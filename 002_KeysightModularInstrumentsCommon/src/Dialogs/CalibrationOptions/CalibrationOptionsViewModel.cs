@@ -270,17 +270,19 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs.CalibrationOptions
             try
             {
                 // The new passphrase is staged on the wrapper, then the write is made with the
-                // current one. Any exception from either step is reported as a wrong old password.
+                // current one. Any exception from either step is reported with its message.
                 mDriver.CalibrationPassphrase = NewCalPassPhrase;
                 mDriver.CalibrationWriteSettings(CalPassPhrase);
 
+                // Later writes are made with the new passphrase.
+                CalPassPhrase = NewCalPassPhrase;
                 PasswordChangeMessage = "Password Changed!";
                 PasswordMessageVisibility = Visibility.Visible;
                 PasswordMessageColor = Application.Current.TryFindResource("GreenIndicatorBrush") as Brush;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                PasswordChangeMessage = "Incorrect old password";
+                PasswordChangeMessage = "Password not changed: " + ex.Message;
                 PasswordMessageVisibility = Visibility.Visible;
                 PasswordMessageColor = Application.Current.TryFindResource("OrangeIndicatorBrush") as Brush;
             }
@@ -337,9 +339,9 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs.CalibrationOptions
                 PasswordMessageVisibility = Visibility.Collapsed;
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                PasswordChangeMessage = "Incorrect password";
+                PasswordChangeMessage = "Settings not written: " + ex.Message;
                 PasswordMessageVisibility = Visibility.Visible;
                 PasswordMessageColor = Application.Current.TryFindResource("OrangeIndicatorBrush") as Brush;
             }

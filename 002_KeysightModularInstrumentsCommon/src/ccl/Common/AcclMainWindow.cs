@@ -248,11 +248,17 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
             this.Left = position.X;
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            AcclDialog.GlobalTransformGroup.Children.Remove(GlobalScaleTransform);
+            base.OnClosed(e);
+        }
+
         private void Configure()
         {
-            // Every template application adds another transform to the shared AcclDialog group.
-            // The group therefore grows when a window is re-templated or when several windows are
-            // created.
+            // The transform of a previous template application is taken out of the shared
+            // AcclDialog group before the new one is added; OnClosed takes out the last one.
+            AcclDialog.GlobalTransformGroup.Children.Remove(GlobalScaleTransform);
             GlobalScaleTransform = new ScaleTransform(1.0, 1.0);
             AcclDialog.GlobalTransformGroup.Children.Add(GlobalScaleTransform);
             FrameworkElement rootElement = this.Template.FindName("RootElement", this) as FrameworkElement;
@@ -506,8 +512,8 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
                         }
 
                         Marshal.StructureToPtr(wp, lParam, true);
+                        handled = true;
                     }
-                    handled = true;
                 }
             }
             return handled;

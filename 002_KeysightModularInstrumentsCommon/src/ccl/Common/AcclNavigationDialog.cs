@@ -58,6 +58,8 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
         // For the Flash Dialog animation method
         private Storyboard mFlashTitleBarStoryboard = new Storyboard();
         private bool mFlashTitleBarStoryboardRunning;
+        private double mAppliedScaleX = 1.0;
+        private double mAppliedScaleY = 1.0;
 
         // These pertain to the root visual element
         private FrameworkElement _animationRootElement;
@@ -162,9 +164,8 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
         }
 
         /// <summary>
-        /// The running flag is set even when there is no animation root, and then the storyboard
-        /// never starts. Its Completed event never fires, so the flag stays true and later calls do
-        /// nothing.
+        /// The running flag is set only when the storyboard starts, and its Completed event clears
+        /// it.
         /// </summary>
         public void FlashDialog()
         {
@@ -173,9 +174,9 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
             // run the storyboard to flash the dlg title bar
             if ((mFlashTitleBarStoryboard != null) && (!mFlashTitleBarStoryboardRunning))
             {
-                mFlashTitleBarStoryboardRunning = true;  // prevent the highlighting storyboard from interupting when it's already running
                 if (_animationRootElement != null)
                 {
+                    mFlashTitleBarStoryboardRunning = true;  // prevent the highlighting storyboard from interupting when it's already running
                     mFlashTitleBarStoryboard.Begin(_animationRootElement);
                 }
             }
@@ -194,8 +195,9 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
             var minimizeButton = Template.FindName("MinimizeButton", this) as Button;
             if (minimizeButton != null)
             {
-                // OnApplyTemplate can run more than once. Each run adds another Click handler to a
-                // button that survives from a previous run.
+                // OnApplyTemplate can run more than once, so a handler from a previous run is
+                // removed first.
+                minimizeButton.Click -= MinimizeButtonClick;
                 minimizeButton.Click += MinimizeButtonClick;
             }
 
@@ -216,15 +218,15 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
                 }
             }
 
-            // Each call adds one more animation and one more Completed handler to the same
-            // storyboard.
+            // Each call replaces the storyboard's animation and Completed handler.
             CreateFlashDlgStoryboard();
             AdjustMinMaxDimensionsForScaling(); // Adjust the window and controls
         }
 
         /// <summary>
-        /// This multiplies the current limits, so every call compounds. With a scale of 1.5, a
-        /// MinWidth of 200 becomes 300 after one template application and 450 after two.
+        /// The scale applied by the previous call is taken out first, so calls do not compound.
+        /// With a scale of 1.5, a MinWidth of 200 becomes 300 however often the template is
+        /// applied.
         /// </summary>
         public void AdjustMinMaxDimensionsForScaling()
         {
@@ -232,27 +234,30 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
             double scaleFactorY;
 
             Matrix transMatrix = GlobalTransformGroup.Value;
-            scaleFactorX = transMatrix.M11;
-            // M11 and M22 equal the scale factors only while the rotation is zero. With rotation
-            // they mix in the cosine term.
-            scaleFactorY = GlobalTransformGroup.Value.M22;
+            // The length of each matrix row is its scale factor, whatever the rotation.
+            scaleFactorX = Math.Sqrt(transMatrix.M11 * transMatrix.M11 + transMatrix.M12 * transMatrix.M12);
+            scaleFactorY = Math.Sqrt(transMatrix.M21 * transMatrix.M21 + transMatrix.M22 * transMatrix.M22);
+            double previousScaleX = mAppliedScaleX;
+            double previousScaleY = mAppliedScaleY;
+            mAppliedScaleX = scaleFactorX;
+            mAppliedScaleY = scaleFactorY;
 
             // Adjust the window around the controls
             if ((!Double.IsInfinity(MinWidth)) && (!Double.IsNaN(MinWidth)))
             {
-                MinWidth = MinWidth * scaleFactorX;
+                MinWidth = MinWidth / previousScaleX * scaleFactorX;
             }
             if ((!Double.IsInfinity(MaxWidth)) && (!Double.IsNaN(MaxWidth)))
             {
-                MaxWidth = MaxWidth * scaleFactorX;
+                MaxWidth = MaxWidth / previousScaleX * scaleFactorX;
             }
             if ((!Double.IsInfinity(MinHeight)) && (!Double.IsNaN(MinHeight)))
             {
-                MinHeight = MinHeight * scaleFactorY;
+                MinHeight = MinHeight / previousScaleY * scaleFactorY;
             }
             if ((!Double.IsInfinity(MaxHeight)) && (!Double.IsNaN(MaxHeight)))
             {
-                MaxHeight = MaxHeight * scaleFactorY;
+                MaxHeight = MaxHeight / previousScaleY * scaleFactorY;
             }
         }
         #endregion Public Methods
@@ -557,7 +562,9 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
             // the storyboard has no target when it begins.
             Storyboard.SetTarget(FlashAnimation, mHighlightBorder);
             Storyboard.SetTargetProperty(FlashAnimation, new PropertyPath(Border.OpacityProperty));
+            mFlashTitleBarStoryboard.Children.Clear();
             mFlashTitleBarStoryboard.Children.Add(FlashAnimation);
+            mFlashTitleBarStoryboard.Completed -= mFlashTitleBarStoryboard_Completed;
             mFlashTitleBarStoryboard.Completed += mFlashTitleBarStoryboard_Completed;
         }
 

@@ -46,13 +46,11 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl.Common
         #region Framework Overrides
         protected override void OnClosed(EventArgs e)
         {
-            // The source came from PresentationSource.FromVisual and was not created here.
-            // Disposing it tears down the window's own source when it closes.
+            // The source came from PresentationSource.FromVisual and belongs to the window, which
+            // disposes it; only the hook added here is removed.
             if (HwndSource != null)
             {
-                // It is the responsibility of whoever created the HwndSource
-                // to Dispose it. Failing to do so will leak HwndSources.
-                HwndSource.Dispose();
+                HwndSource.RemoveHook(WndProcHook);
                 HwndSource = null;
             }
 
