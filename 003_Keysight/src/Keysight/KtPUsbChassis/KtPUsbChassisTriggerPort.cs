@@ -89,14 +89,14 @@ namespace Keysight.KtPUsbChassis
                                                                   };
 
         /// <summary>
-        /// Refreshes the cached direction, line index and inversion flag from hardware. The status
-        /// code of the read is not checked, so on a failed read the fields keep whatever the call
-        /// leaves in them.
+        /// Refreshes the cached direction, line index and inversion flag from hardware. A failed
+        /// read throws.
         /// </summary>
         private void GetTriggerSettings()
         {
-            _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
-                                                 out m_trigDirection, out m_intTrigIndex, out m_inverted);
+            if (0 != _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
+                                                 out m_trigDirection, out m_intTrigIndex, out m_inverted))
+                throw new KtPUsbChassisException("Failed to read trigger settings.");
         }
 
         /// <summary>
@@ -266,8 +266,9 @@ namespace Keysight.KtPUsbChassis
                         uint direction;
                         uint externalRouteDestinationIndex;
                         Boolean inverted;
-                        _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
-                            out direction, out externalRouteDestinationIndex, out inverted);
+                        if (0 != _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
+                            out direction, out externalRouteDestinationIndex, out inverted))
+                            throw new KtPUsbChassisException("Failed to read trigger settings.");
                         Trigger retVal = trigMap2[externalRouteDestinationIndex];
                         PollInstrumentErrors();
                         return retVal;
@@ -318,8 +319,9 @@ namespace Keysight.KtPUsbChassis
                         uint direction;
                         uint externalRouteDestinationIndex;
                         Boolean inverted;
-                        _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
-                            out direction, out externalRouteDestinationIndex, out inverted);
+                        if (0 != _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
+                            out direction, out externalRouteDestinationIndex, out inverted))
+                            throw new KtPUsbChassisException("Failed to read trigger settings.");
                         Trigger retVal = trigMap2[externalRouteDestinationIndex];
                         PollInstrumentErrors();
                         return retVal;
