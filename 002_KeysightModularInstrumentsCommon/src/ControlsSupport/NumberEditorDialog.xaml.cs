@@ -163,13 +163,7 @@ namespace Keysight.ModularInstruments.Common.Sfp.ControlsSupport
             else 
             {
                 // The label shows currentUnits, so doEnd uses its multiplier too.
-                if (theUnitList.Count == 1) {
-                    SelectedUnits = currentUnits;
-                }
-                else
-                {
-                    SelectedUnits = currentUnits;
-                }
+                SelectedUnits = currentUnits;
 
                 labelUnits.Content = currentUnits.DisplayUnits;
                 labelUnits.Visibility = Visibility.Visible;
