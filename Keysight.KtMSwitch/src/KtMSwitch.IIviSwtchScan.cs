@@ -275,7 +275,6 @@ namespace Keysight.KtMSwitch
                 string errMsg = string.Empty;
                 uint mwTriggerOutput = 0;
                 string returnVal;
-                uint tmpHWTriOutV;
 
                 using (AcquireLock())
                 {
@@ -296,8 +295,7 @@ namespace Keysight.KtMSwitch
                     returnVal = "None";
 
                     nStatus = instr.GetTriggerOutput(ref mwTriggerOutput);
-                    // The same test is written twice. In effect it means any non-zero status.
-                    if (nStatus != 0 && nStatus !=0)
+                    if (nStatus != 0)
                     {
                         errMsg = string.Format("Error getting the ScannerAdvancedOutput : {0}", nStatus);
 		                throw new Exception(errMsg);
@@ -306,8 +304,7 @@ namespace Keysight.KtMSwitch
                     // Codes 100 to 107 are the PXI trigger lines 0 to 7. Any other code reads back
                     // as "None". Name strings must be spelled exactly as in the setter, including
                     // the triple "g", for values to round-trip.
-                    tmpHWTriOutV = mwTriggerOutput;
-                    switch (tmpHWTriOutV)
+                    switch (mwTriggerOutput)
                     {
                         case 0:// VI_NORMAL
                             returnVal = "None";
@@ -526,7 +523,6 @@ namespace Keysight.KtMSwitch
                 uint mwTriggerInput = 0;
 
                 string returnVal;
-                uint tmpHWTriInV;
 
                 using (AcquireLock())
                 {
@@ -554,8 +550,7 @@ namespace Keysight.KtMSwitch
                     
                     // Code 3 is the software trigger and 100 to 107 are the PXI lines. An unknown
                     // code reads back as "Software".
-                    tmpHWTriInV = mwTriggerInput;
-                    switch (tmpHWTriInV)
+                    switch (mwTriggerInput)
                     {
                         case 3: //VI_EXT_SOFTWARE
                             returnVal = "Software";

@@ -89,7 +89,7 @@ namespace Keysight.KtMSwitch
 
                 // Only negative status counts as failure. A positive status from DrivePath is
                 // accepted.
-                nStatus = instr.DrivePath(Convert.ToInt32(mwMapMux[0]), Convert.ToInt32(mwMapMux[1]), -1, -1);
+                nStatus = instr.DrivePath(mwMapMux[0], mwMapMux[1], -1, -1);
 	            if (nStatus < 0)
                 {
                     msg = string.Format("Operation not successful in function {0} : {1}", strFunctionName, nStatus.ToString());
@@ -152,17 +152,17 @@ namespace Keysight.KtMSwitch
 		            instr.GetStateB(ref nCurrentPos);
 	            }
 
-                for (int iBank = 0; iBank < nChannelCount; iBank++)
+                for (int iChannel = 0; iChannel < nChannelCount; iChannel++)
                 {
                     // Positions are 1-based. A position of 0 means open, and no entry is set for
                     // it.
-                    if (iBank + 1 == nCurrentPos)
+                    if (iChannel + 1 == nCurrentPos)
                     {
-                        mwResult[iBank] = 1;
+                        mwResult[iChannel] = 1;
                     }
                     else
                     {
-                        mwResult[iBank] = 0;
+                        mwResult[iChannel] = 0;
                     }              
                 }
                 PollInstrumentErrors();
@@ -197,7 +197,7 @@ namespace Keysight.KtMSwitch
                     return true;
                 } 
 
-                int Bank = 0;
+                int closedChannel = 0;
                 int nStatus = 0;
 
                 try 
@@ -208,11 +208,11 @@ namespace Keysight.KtMSwitch
 
                     if (BankNum == 1)
 		            {			
-                        nStatus = instr.GetStateA(ref Bank);
+                        nStatus = instr.GetStateA(ref closedChannel);
 		            }
                     else if (BankNum == 2)
 		            {
-                        nStatus = instr.GetStateB(ref Bank);
+                        nStatus = instr.GetStateB(ref closedChannel);
 		            }
 
 		            // A failed state read reports the channel open rather than throwing. A port
@@ -221,7 +221,7 @@ namespace Keysight.KtMSwitch
 		            {
 			            isClosed = false;
 		            }
-		            else if (Bank == channelNum)
+		            else if (closedChannel == channelNum)
 		            {
 			            isClosed = true; 
 		            }

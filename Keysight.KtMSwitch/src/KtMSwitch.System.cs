@@ -19,7 +19,7 @@ namespace Keysight.KtMSwitch
         private void ParseChannelName(string ChannelNames, ref int pnBank, ref int pnChannel)
         {
 	        string strBank;
-	        string strPort;
+	        string strChannel;
 	        int iBank; 
 	        int iChannel;
             string msg = string.Empty;
@@ -45,9 +45,7 @@ namespace Keysight.KtMSwitch
 	        }
 
             string mwCurChannelNames = Session.TranslateVirtualName(ChannelNames);
-            // The lower-cased result is thrown away. The searches below ignore case instead, so
-            // "P1CH3" parses the same as "p1ch3".
-            mwCurChannelNames.ToLower(global::System.Globalization.CultureInfo.CurrentCulture);
+            // The searches ignore case, so "P1CH3" parses the same as "p1ch3".
             int mwFirstPIndex = mwCurChannelNames.IndexOf("p", StringComparison.OrdinalIgnoreCase);
             int mwChIndex = mwCurChannelNames.IndexOf("ch", StringComparison.OrdinalIgnoreCase);
             // If "p" or "ch" is not found, the channel name is invalid
@@ -59,10 +57,10 @@ namespace Keysight.KtMSwitch
             // The text between the first "p" and the first "ch" is the port, and everything after
             // "ch" is the channel. For example "p2ch11" gives port 2 and channel 11.
             strBank = mwCurChannelNames.Substring(mwFirstPIndex + 1, mwChIndex-(mwFirstPIndex + 1));
-            strPort = mwCurChannelNames.Substring(mwChIndex + 2);
+            strChannel = mwCurChannelNames.Substring(mwChIndex + 2);
 
 	        iBank = Convert.ToInt16(strBank);
-	        iChannel = Convert.ToInt16(strPort);
+	        iChannel = Convert.ToInt16(strChannel);
 
 	        if (iBank < iPortLow || iBank > iPortHigh)
 	        {

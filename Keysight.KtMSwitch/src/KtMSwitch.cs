@@ -77,19 +77,11 @@ namespace Keysight.KtMSwitch
         }
 
         /// <summary>
-        /// The catch only rethrows. CloseFundamentalWrapper already catches errors from IoClose and
-        /// always sets instr to null.
+        /// CloseFundamentalWrapper catches errors from IoClose and always sets instr to null.
         /// </summary>
         internal override void CloseIO()
         {
-            try   
-            { 
-                CloseFundamentalWrapper();   
-            }   
-            catch(Exception)    
-            {   
-                throw;    
-            }
+            CloseFundamentalWrapper();
         }
 
         protected override void ClearIO()
@@ -432,9 +424,6 @@ namespace Keysight.KtMSwitch
                     // ends in NoSuchPathException.
                     if (rgChannelNames.Count > 0)
                     {
-                        // The result of this call is thrown away.
-                        pPath.GetFirstChannel().IsGpsChannel();
-
                         // Removing at i and then returning right away keeps the loop index valid.
                         m_rgPathsInUse.RemoveAt(i);
                         for (int j = 0; j < rgChannelNames.Count; j++)

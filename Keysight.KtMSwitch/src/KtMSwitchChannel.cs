@@ -49,16 +49,14 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 bool isConfigChannel;
                 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = this.Name;
                     // The getters index m_mapChannels by name directly, while the setters resolve
                     // the channel through LookupChannel.
-                    isConfigChannel = (((KtMSwitch)this.Root).m_mapChannels[channelName].IsConfigurationChannel());
+                    isConfigChannel = (((KtMSwitch)this.Root).m_mapChannels[Name].IsConfigurationChannel());
                     // The poll runs inside the lock, right after the channel query, so an error it
                     // reports comes from this access and not from another thread's call.
                     PollInstrumentErrors();
@@ -114,14 +112,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 bool isSrcChannel;
                 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = this.Name;
-                    isSrcChannel = (((KtMSwitch)this.Root).m_mapChannels[channelName].IsSourceChannel());
+                    isSrcChannel = (((KtMSwitch)this.Root).m_mapChannels[Name].IsSourceChannel());
 
                     PollInstrumentErrors();
                 }
@@ -186,16 +182,14 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
                     // The characteristics are fetched anew on every read. Each limit below follows
                     // the same pattern, and only the field read differs.
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().ACCurrentCarryMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().ACCurrentCarryMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -208,14 +202,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().ACCurrentSwitchingMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().ACCurrentSwitchingMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -228,14 +220,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().ACPowerCarryMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().ACPowerCarryMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -248,14 +238,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().ACPowerSwitchingMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().ACPowerSwitchingMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -268,14 +256,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().ACVoltageMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().ACVoltageMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -288,14 +274,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().Bandwidth;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().Bandwidth;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -308,14 +292,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().DCCurrentCarryMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().DCCurrentCarryMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -328,14 +310,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().DCCurrentSwitchingMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().DCCurrentSwitchingMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -348,14 +328,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().DCPowerCarryMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().DCPowerCarryMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -368,14 +346,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().DCPowerSwitchingMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().DCPowerSwitchingMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -388,14 +364,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().DCVoltageMax;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().DCVoltageMax;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -408,14 +382,12 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 double value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
-                    value = ((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().Impedance;
+                    value = ((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().Impedance;
                     PollInstrumentErrors();
                 }
                 return value;
@@ -428,17 +400,15 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 PrecisionTimeSpan value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
                     // The characteristics hold settling time as a count of microseconds. For
                     // example, 250 becomes a span of 250 µs, that is 0.25 ms. Changing the unit
                     // here rescales every reported settling time.
-                    value = PrecisionTimeSpan.FromMicroseconds(((KtMSwitch)Root).m_mapChannels[channelName].GetCharacteristics().SettlingTime);
+                    value = PrecisionTimeSpan.FromMicroseconds(((KtMSwitch)Root).m_mapChannels[Name].GetCharacteristics().SettlingTime);
                     PollInstrumentErrors();
                 }
                 return value;
@@ -451,16 +421,14 @@ namespace Keysight.KtMSwitch
         {
             get
             {
-                string channelName;
                 int value;
 
                 using (AcquireLock())
                 {
                     CheckDisposed();
-                    channelName = Name;
                     // The wire mode is returned as the integer value of what GetWireMode yields,
                     // because the interface declares an int.
-                    value = (int)((KtMSwitch)Root).m_mapChannels[channelName].GetWireMode();
+                    value = (int)((KtMSwitch)Root).m_mapChannels[Name].GetWireMode();
                     PollInstrumentErrors();
                 }
                 return value;
