@@ -59,9 +59,9 @@ namespace Keysight.ModularInstruments.Common.Sfp
                 // Models are separated by ';', so "A;B" gives ["A","B"], and an empty string gives
                 // one empty entry. SupportedModels stays null until this line succeeds.
                 string models = Driver.SupportedModels;
-                string[] imples = models.Split(';');
+                string[] modelNames = models.Split(';');
 
-                _supportedModels = new List<string>(imples);
+                _supportedModels = new List<string>(modelNames);
                 _serialNumber = Driver.SerialNumber;
                 _systemOptions = Driver.SystemOptions;
 

@@ -247,18 +247,18 @@ namespace Keysight.ModularInstruments.Common.Sfp {
                         // open session
                         AbsIO.viOpenDefaultRM(out defaultRM);
                         // The slot is probed on the first address of the list.
-                        AbsIO.viOpen(defaultRM, mirrorAddress[0], 0, 100, out session);
+                        AbsIO.viOpen(defaultRM, mirrorAddress[0], AbsIO.VI_NO_LOCK, 100, out session);
 
                         // read template slot number
-                        int attrStat, retVal;
-                        // A zero status means the attribute read succeeded; any other status
-                        // leaves SlotNo as it was, so the probe never blocks the connection.
-                        attrStat = AbsIO.viGetAttribute(session, 0x3FFF00E8, out retVal);
+                        int attrStat, slot;
+                        // A failed attribute read leaves SlotNo as it was, so the probe never
+                        // blocks the connection.
+                        attrStat = AbsIO.viGetAttribute(session, AbsIO.VI_ATTR_SLOT, out slot);
 
                         // use template slot number
-                        if (attrStat == 0) {
+                        if (attrStat == AbsIO.VI_SUCCESS) {
                             addrList.SlotNo.Clear();
-                            addrList.SlotNo.Add(retVal.ToString());
+                            addrList.SlotNo.Add(slot.ToString());
                         }
 
                         // close session
@@ -295,8 +295,7 @@ namespace Keysight.ModularInstruments.Common.Sfp {
                 // still what the next startup reads back.
                 if (!addrList.IsCancelled) {
                     try {
-                        string temp = String.Join(";", addrs.ToArray());
-                        Properties.Settings.Default.Address = temp;
+                        Properties.Settings.Default.Address = String.Join(";", addrs.ToArray());
                         Properties.Settings.Default.Options = opts;
                         Properties.Settings.Default.Simulation = sim;
 						Properties.Settings.Default.Save();
@@ -351,11 +350,11 @@ namespace Keysight.ModularInstruments.Common.Sfp {
 
                             mInstr.SlotNo = addrList.SlotNo;
 
-                            Exception tmp;
+                            Exception openException;
 
                             // Allow subsequence attempts to fail and not display the user lots of dialogs.
                             mInstr.IsQuiet = true;
-                            ok = mInstr.Open(mCurrentAddr.ToArray(), mCurrentSimulation, modelList.ToArray(), mCurrentOptions, out tmp);
+                            ok = mInstr.Open(mCurrentAddr.ToArray(), mCurrentSimulation, modelList.ToArray(), mCurrentOptions, out openException);
                             // If Open throws, IsQuiet stays true, because the catch below does not
                             // reset it.
                             mInstr.IsQuiet = false;
@@ -365,17 +364,17 @@ namespace Keysight.ModularInstruments.Common.Sfp {
                                 // handle exception, display a message box with exceptions
                                 System.Text.StringBuilder msg = new System.Text.StringBuilder("Unable to open instrument.");
 
-                                if (tmp != null) {
+                                if (openException != null) {
                                     // A ShowOpenStackTrace=1 or =true option in the option string,
                                     // case-insensitive, makes the message list every inner
                                     // exception with its stack trace instead of only the top
                                     // message.
                                     if (string.IsNullOrEmpty(mCurrentOptions) || !Regex.IsMatch(mCurrentOptions, @"ShowOpenStackTrace *= *(1|true)", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant)){
                                         msg.Append("\n\n");
-                                        msg.Append(tmp.Message);
+                                        msg.Append(openException.Message);
                                     } else{
                                         //add stack trace to message
-                                        for (Exception ex1 = tmp; ex1 != null; ex1 = ex1.InnerException){
+                                        for (Exception ex1 = openException; ex1 != null; ex1 = ex1.InnerException){
                                             msg.AppendFormat("\n\n{0}\n\n{1}", ex1.Message, ex1.StackTrace);
                                         }
                                     }
@@ -662,10 +661,10 @@ namespace Keysight.ModularInstruments.Common.Sfp {
         /// Displays the instrument preferences dialog.
         /// </summary>
         private void ShowPreferences() {
-            Preferences with = new Preferences(mDispConfig);
-            with.Owner = WindowMain.Application.MainWindow;
-            with.ShowDialog();
-            with = null;
+            Preferences preferences = new Preferences(mDispConfig);
+            preferences.Owner = WindowMain.Application.MainWindow;
+            preferences.ShowDialog();
+            preferences = null;
         }
 
         /// <summary>

@@ -171,17 +171,6 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
                 mAllLogicalNames = mInstrFinder.LogicalNames;
                 mAllRunningDrivers = mInstrFinder.RunningDrivers;
 
-                if (currentAddr.Count == 1)
-                {
-                    foreach (Module module in mAllLogicalNames)
-                    {
-                        if (module.ResourceName.Equals(currentAddr[0], StringComparison.InvariantCultureIgnoreCase))
-                        {
-                            break;
-                        }
-                    }
-                }
-
                 // Setting the style rebuilds ModuleList. This must happen before the address check
                 // below, which reads ModuleList.
                 if (mShowLogicalInstruments)
@@ -196,23 +185,19 @@ namespace Keysight.ModularInstruments.Common.Sfp.Dialogs
                 // If even one current address is missing from the list, nothing is preselected.
                 // The text box is still filled with every address.
                 bool foundAddr = true;
+                foreach (string addr in currentAddr)
                 {
+                    bool found = false;
+                    foreach (Module module in ModuleList)
                     {
-                        foreach (string addr in currentAddr)
+                        if (addr == module.ResourceName)
                         {
-                            bool found = false;
-                            foreach (Module module in ModuleList)
-                            {
-                                if (addr == module.ResourceName)
-                                {
-                                    found = true;
-                                }
-                            }
-                            if (!found)
-                            {
-                                foundAddr = false;
-                            }
+                            found = true;
                         }
+                    }
+                    if (!found)
+                    {
+                        foundAddr = false;
                     }
                 }
                 if (foundAddr)

@@ -211,15 +211,15 @@ namespace Keysight.ModularInstruments.Common.Sfp.ccl
         {
 			// Add the Midnight color scheme
 			//
-			_colorSchemeResources.Add("Midnight", (ResourceDictionary)new Ccl.Resources.ColorSchemes.Midnight());
+			_colorSchemeResources.Add("Midnight", new Ccl.Resources.ColorSchemes.Midnight());
 
 			// Add the Platinum color scheme
 			//
-			_colorSchemeResources.Add("Platinum", (ResourceDictionary)new Resources.ColorSchemes.Platinum());
+			_colorSchemeResources.Add("Platinum", new Resources.ColorSchemes.Platinum());
 
 			// Add the Traditional color scheme
 			//
-			_colorSchemeResources.Add("Traditional", (ResourceDictionary)new Resources.ColorSchemes.OSDefaults());
+			_colorSchemeResources.Add("Traditional", new Resources.ColorSchemes.OSDefaults());
 
         }
 
