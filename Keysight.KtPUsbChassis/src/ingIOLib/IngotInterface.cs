@@ -148,8 +148,7 @@ namespace ingIOLib
         }
 
         /// <summary>
-        /// These are character capacities for the StringBuilder buffers passed to the library. The
-        /// chassis search and info methods use the same numbers as literals.
+        /// These are character capacities for the StringBuilder buffers passed to the library.
         /// </summary>
         public enum StringSize : int
         {
@@ -191,8 +190,8 @@ namespace ingIOLib
             TRIG_DISABLE = 12,
         }
         /// <summary>
-        /// These values mirror the bounds checked in LoadLibrary (major 0, minor at least 1, build
-        /// at least 1). Change them together.
+        /// LoadLibrary accepts a library of this major version whose minor and build are at least
+        /// these.
         /// </summary>
         public enum MinimuDLLRevision : int
         {
@@ -277,7 +276,7 @@ namespace ingIOLib
                 // least 1, flags a mismatch. For example, 0.1.1 and 0.3.5 pass, while 1.0.0 and
                 // 0.1.0 are flagged. Binding still continues, so the delegates are usable even
                 // when DLL_REVISION is returned.
-                if (ret != 0 || major != 0 || minor < 1 || build < 1)
+                if (ret != 0 || major != (uint)MinimuDLLRevision.MAJOR || minor < (uint)MinimuDLLRevision.MINOR || build < (uint)MinimuDLLRevision.BUILD)
                     bRevisionMismatch = true;
             }
 
@@ -742,9 +741,9 @@ namespace ingIOLib
             LogString(string.Format("ingIOLib.Search() called on thread {0}", System.Threading.Thread.CurrentThread.ManagedThreadId));
             lock (this)
             {
-                // One buffer with capacity 17 (StringSize.UNIQUE_ID) is reused for every chassis.
-                // ToString copies it out before the next iteration overwrites it.
-                StringBuilder sUniqueID = new StringBuilder("", 17);
+                // One buffer is reused for every chassis. ToString copies it out before the next
+                // iteration overwrites it.
+                StringBuilder sUniqueID = new StringBuilder("", (int)StringSize.UNIQUE_ID);
                 // The count and list are cleared before the native search, so readers taking the
                 // lock never see the old list mixed with the new one.
                 numberOfChassis = 0;
@@ -769,12 +768,11 @@ namespace ingIOLib
         }
         public bool GetChassisInfo(string chassis_id, out string vendor, out string model, out string serial, out int vid, out int pid)
         {
-            // The capacities match StringSize: 17 for the unique ID, 32 for serial and model, and
-            // 256 for the vendor name. The native side writes into these buffers.
-            StringBuilder sUniqueID = new StringBuilder(chassis_id, 17);
-            StringBuilder sSerialNumber = new StringBuilder("", 32);
-            StringBuilder sVendorName   = new StringBuilder("", 256);
-            StringBuilder sModelNumber  = new StringBuilder("", 32);
+            // The native side writes into these buffers.
+            StringBuilder sUniqueID = new StringBuilder(chassis_id, (int)StringSize.UNIQUE_ID);
+            StringBuilder sSerialNumber = new StringBuilder("", (int)StringSize.SERIAL_NUMBER);
+            StringBuilder sVendorName   = new StringBuilder("", (int)StringSize.VENDOR_NAME);
+            StringBuilder sModelNumber  = new StringBuilder("", (int)StringSize.MODEL_NUMBER);
             uint uVendorID  = 0;
             uint uProductID = 0;
             int error;
@@ -810,10 +808,10 @@ namespace ingIOLib
 
         public bool GetModuleInfo(string chassis_id, int slot_index, out string model, out string manufacturing_number, out string board_serial_number, out int pid)
         {
-            StringBuilder sUniqueID = new StringBuilder(chassis_id, 17);
-            StringBuilder sModelNumber = new StringBuilder("", 32);
+            StringBuilder sUniqueID = new StringBuilder(chassis_id, (int)StringSize.UNIQUE_ID);
+            StringBuilder sModelNumber = new StringBuilder("", (int)StringSize.MODEL_NUMBER);
             StringBuilder sManufacturingNumber = new StringBuilder("", 32);
-            StringBuilder sBoardSerialNumber = new StringBuilder("", 32);
+            StringBuilder sBoardSerialNumber = new StringBuilder("", (int)StringSize.SERIAL_NUMBER);
             ushort uProductID = 0;
             int error;
             lock (this)

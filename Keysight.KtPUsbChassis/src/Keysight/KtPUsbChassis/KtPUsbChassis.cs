@@ -134,14 +134,7 @@ namespace Keysight.KtPUsbChassis
             // stay null. Every member that touches them must test SimulationEnabled before using
             // them.
             if (this.Session.InitOptions.SimulationEnabled) return;
-            try
-            {
-                this.InitializeIngotIO();
-            }
-            catch
-            {
-                throw;
-            }
+            this.InitializeIngotIO();
         }
 
         /// <summary>Closes the instrument I/O.</summary>
@@ -149,14 +142,7 @@ namespace Keysight.KtPUsbChassis
         {
             if (this.Session.InitOptions.SimulationEnabled) return;
 
-            try
-            {
-                this.CloseIngotIO();
-            }
-            catch
-            {
-                throw;
-            }
+            this.CloseIngotIO();
         }
 
         /// <summary>Resets the various IO buffers to clear errors.</summary>
@@ -187,22 +173,22 @@ namespace Keysight.KtPUsbChassis
                 return;
             }
 
-            StringBuilder IDString = new StringBuilder("", 16);
+            StringBuilder fwRevision = new StringBuilder("", (int)ingIOLib.IngotInterface.StringSize.REVISION);
 
             // If the hardware firmware revision query fails, identification stops with an I/O
             // error.
-            if (_ingotInterface.ingGetHardwareFWRevision(_hwID, 2, IDString) != (int)ingIOLib.IngotInterface.Error.NONE)
+            if (_ingotInterface.ingGetHardwareFWRevision(_hwID, (uint)ingIOLib.IngotInterface.FWFileType.FPGA, fwRevision) != (int)ingIOLib.IngotInterface.Error.NONE)
             {//Check FW revision
                 throw new KtPUsbChassisException(ERROR_IO_API);
             }
 
-            uint maj = 0, min = 0, etc1 = 0, etc2 = 0;
-            if (_ingotInterface.ingGetDLLVersion(out maj, out min, out etc1, out etc2) != (int)ingIOLib.IngotInterface.Error.NONE)
+            uint major = 0, minor = 0, build = 0, revision = 0;
+            if (_ingotInterface.ingGetDLLVersion(out major, out minor, out build, out revision) != (int)ingIOLib.IngotInterface.Error.NONE)
             {//Should not fail, but check
                 throw new KtPUsbChassisException(ERROR_IO_API);
             }
             //FW revision string as the hardware reports it
-            Session.InstrumentFirmwareRevision = IDString.ToString();
+            Session.InstrumentFirmwareRevision = fwRevision.ToString();
 
         }
 
@@ -263,13 +249,12 @@ namespace Keysight.KtPUsbChassis
                 throw new KtPUsbChassisException("Error enumerating chassis.");
             }
             //This has to be done here to make sure the structure is initialized
-            StringBuilder serialBuf = new StringBuilder("", 32);
-            StringBuilder softwareRev = new StringBuilder("", 256);
-            StringBuilder modelBuf = new StringBuilder("", 32);
-            StringBuilder lastErrorBuf = new StringBuilder("", 2048);
-            uint errorCode, numModules;
+            StringBuilder serialBuf = new StringBuilder("", (int)ingIOLib.IngotInterface.StringSize.SERIAL_NUMBER);
+            StringBuilder vendorBuf = new StringBuilder("", (int)ingIOLib.IngotInterface.StringSize.VENDOR_NAME);
+            StringBuilder modelBuf = new StringBuilder("", (int)ingIOLib.IngotInterface.StringSize.MODEL_NUMBER);
+            uint vendorID, productID;
 
-            err = (ingIOLib.IngotInterface.Error)_ingotInterface.ingGetChassisInfo(_hwID, serialBuf, softwareRev, modelBuf, out errorCode, out numModules);
+            err = (ingIOLib.IngotInterface.Error)_ingotInterface.ingGetChassisInfo(_hwID, serialBuf, vendorBuf, modelBuf, out vendorID, out productID);
             // FPGA_NOT_RUNNING does not abort initialization. The serial number and model are
             // still recorded, and only the PXI module query below is skipped. Any other error
             // throws.
@@ -557,10 +542,7 @@ namespace Keysight.KtPUsbChassis
                 // read them without the driver lock and without I/O.
                 this.CheckDisposed();
 
-                string value = null;
-                value = DefaultImplementation.Inherent.InstrumentManufacturer;
-
-                return value;
+                return DefaultImplementation.Inherent.InstrumentManufacturer;
             }
         }
 
@@ -575,10 +557,7 @@ namespace Keysight.KtPUsbChassis
             {
                 this.CheckDisposed();
 
-                string value = null;
-                value = DefaultImplementation.Inherent.InstrumentModel;
-
-                return value;
+                return DefaultImplementation.Inherent.InstrumentModel;
             }
         }
 
@@ -593,10 +572,7 @@ namespace Keysight.KtPUsbChassis
             {
                 this.CheckDisposed();
 
-                string value = null;
-                value = DefaultImplementation.Inherent.InstrumentFirmwareRevision;
-
-                return value;
+                return DefaultImplementation.Inherent.InstrumentFirmwareRevision;
             }
         }
 
@@ -609,10 +585,7 @@ namespace Keysight.KtPUsbChassis
             get
             {
                 this.CheckDisposed();
-                string value = null;
-                value = DefaultImplementation.Inherent.Identifier;
-
-                return value;
+                return DefaultImplementation.Inherent.Identifier;
             }
         }
 
@@ -625,10 +598,7 @@ namespace Keysight.KtPUsbChassis
             get
             {
                 this.CheckDisposed();
-                int value = 0;
-                value = DefaultImplementation.Inherent.SpecificationMajorVersion;
-
-                return value;
+                return DefaultImplementation.Inherent.SpecificationMajorVersion;
             }
         }
 
@@ -641,10 +611,7 @@ namespace Keysight.KtPUsbChassis
             get
             {
                 this.CheckDisposed();
-                int value = 0;
-                value = DefaultImplementation.Inherent.SpecificationMinorVersion;
-
-                return value;
+                return DefaultImplementation.Inherent.SpecificationMinorVersion;
             }
         }
 
@@ -1130,9 +1097,7 @@ namespace Keysight.KtPUsbChassis
             get
             {
                 this.CheckDisposed();
-                string value;
-                value = DefaultImplementation.Inherent.Description;
-                return value;
+                return DefaultImplementation.Inherent.Description;
             }
         }
 
@@ -1144,9 +1109,7 @@ namespace Keysight.KtPUsbChassis
             get
             {
                 this.CheckDisposed();
-                string value;
-                value = DefaultImplementation.Inherent.Revision;
-                return value;
+                return DefaultImplementation.Inherent.Revision;
             }
         }
 
@@ -1158,9 +1121,7 @@ namespace Keysight.KtPUsbChassis
             get
             {
                 this.CheckDisposed();
-                string value;
-                value = DefaultImplementation.Inherent.Vendor;
-                return value;
+                return DefaultImplementation.Inherent.Vendor;
             }
         }
 
@@ -1675,12 +1636,12 @@ namespace Keysight.KtPUsbChassis
                     // The library reports true when the external 10 MHz input is selected. That
                     // maps to External, and false maps to Internal. The result is only valid when
                     // the call returns zero.
-                    bool tempValBool = true;
-                    if (_ingotInterface.ingGetExt10MHzRefInputState(_hwID, out tempValBool) != 0)
+                    bool externalInput = true;
+                    if (_ingotInterface.ingGetExt10MHzRefInputState(_hwID, out externalInput) != 0)
                     {
                         throw new KtPUsbChassisException("Unable to determine reference clock state.");
                     }
-                    if (tempValBool)
+                    if (externalInput)
                     {
                         value = RefClockSource.External;
                         PollInstrumentErrors();
@@ -1708,15 +1669,15 @@ namespace Keysight.KtPUsbChassis
                         return;
                     }
                 
-                    bool tempVal = false;
+                    bool externalInput = false;
                     // Only External maps to true. Internal, and any other value cast to
                     // RefClockSource, selects the internal reference.
                     if (value == RefClockSource.External)
                     {
-                        tempVal = true;
+                        externalInput = true;
                     }
 
-                    if (_ingotInterface.ingSetExt10MHzRefInputState(_hwID, tempVal) != 0)
+                    if (_ingotInterface.ingSetExt10MHzRefInputState(_hwID, externalInput) != 0)
                     {
                         throw new KtPUsbChassisException("Unable to set reference clock source.");
                     }                    

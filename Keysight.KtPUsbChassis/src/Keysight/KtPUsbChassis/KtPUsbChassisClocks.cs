@@ -41,16 +41,16 @@ namespace Keysight.KtPUsbChassis
         /// Bound once in InitNode and then called by Enabled. It stays null in simulation, and also
         /// for any physical name that InitNode does not match.
         /// </summary>
-        private RefClkGetter rfg;
+        private RefClkGetter getClockState;
         // end of Ext(10|100)MHz Ref ClkGetter
 
         //Ext(10|100)MHz Ref ClkSetter
         private delegate Int32 RefClkSetter(StringBuilder chassisUniqueID, Boolean refEnable);
         /// <summary>
-        /// Set alongside rfg. The same null rule applies: in hardware mode a name that is not
-        /// matched would make the Enabled setter fail with a null reference.
+        /// Set alongside getClockState. The same null rule applies: in hardware mode a name that is
+        /// not matched would make the Enabled setter fail with a null reference.
         /// </summary>
-        private RefClkSetter rfs;
+        private RefClkSetter setClockState;
         // end of Ext(10|100)MHz Ref ClkSetter
 
         private KtPUsbChassis _usbChassisDriver;
@@ -83,27 +83,27 @@ namespace Keysight.KtPUsbChassis
             _IngotInterface = _usbChassisDriver._ingotInterface;
 
             // In simulation the delegates are never bound. Enabled must therefore branch on
-            // SimulationEnabled before it touches rfg or rfs.
+            // SimulationEnabled before it touches getClockState or setClockState.
             if (!Session.InitOptions.SimulationEnabled)
             {
                 // The names must match the PhysicalNames attribute exactly, case included, because
                 // plain string equality is used.
                 if (this.PhysicalName == "OUTPUT_10")
                 {
-                    rfs = _IngotInterface.ingSetExt10MHzRefOutputState.Invoke;
-                    rfg = _IngotInterface.ingGetExt10MHzRefOutputState.Invoke;
+                    setClockState = _IngotInterface.ingSetExt10MHzRefOutputState.Invoke;
+                    getClockState = _IngotInterface.ingGetExt10MHzRefOutputState.Invoke;
                 }
 
                 else if (this.PhysicalName == "OUTPUT_100")
                 {
-                    rfs = _IngotInterface.ingSetExt100MHzRefOutputState.Invoke;
-                    rfg = _IngotInterface.ingGetExt100MHzRefOutputState.Invoke;
+                    setClockState = _IngotInterface.ingSetExt100MHzRefOutputState.Invoke;
+                    getClockState = _IngotInterface.ingGetExt100MHzRefOutputState.Invoke;
                 }
 
                 else if (this.PhysicalName == "INPUT_10")
                 {
-                    rfs = _IngotInterface.ingSetExt10MHzRefInputState.Invoke;
-                    rfg = _IngotInterface.ingGetExt10MHzRefInputState.Invoke;
+                    setClockState = _IngotInterface.ingSetExt10MHzRefInputState.Invoke;
+                    getClockState = _IngotInterface.ingGetExt10MHzRefInputState.Invoke;
                 }
             }
         }
@@ -157,14 +157,14 @@ namespace Keysight.KtPUsbChassis
                         // In simulation the last value written is returned. Before any write the
                         // default is True, which matches the Simulation attribute.
                         if (GetCacheValue(out tempVal))
-                            result = (Boolean)unchecked(tempVal);
+                            result = (Boolean)tempVal;
                         else
                             result = Convert.ToBoolean("True", CultureInfo.InvariantCulture.NumberFormat);
                     }
                     else
                     {
                         // A nonzero status from the hardware getter means the read failed.
-                        if (rfg(_usbChassisDriver._hwID, out result) != 0)
+                        if (getClockState(_usbChassisDriver._hwID, out result) != 0)
                             throw new KtPUsbChassisException("Unable to read clock state.");
                     }
 
@@ -183,7 +183,7 @@ namespace Keysight.KtPUsbChassis
                     else
                     {
                         // As in the getter, a nonzero status means the write failed.
-                        if (rfs(_usbChassisDriver._hwID, value) != 0)
+                        if (setClockState(_usbChassisDriver._hwID, value) != 0)
                             throw new KtPUsbChassisException("Unable to set clock state.");
                     }
                     PollInstrumentErrors();

@@ -322,7 +322,7 @@ namespace Keysight.KtPUsbChassis
                     if (Session.InitOptions.SimulationEnabled)
                     {
                         if (GetCacheValue(out tempVal))
-                            result = (Boolean)unchecked(tempVal);
+                            result = (Boolean)tempVal;
                         else
                             result = Convert.ToBoolean("True", CultureInfo.InvariantCulture.NumberFormat);
                     }

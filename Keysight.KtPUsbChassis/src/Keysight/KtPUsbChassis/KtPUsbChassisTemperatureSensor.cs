@@ -105,12 +105,13 @@ namespace Keysight.KtPUsbChassis
                     }
                     else
                     {
-                        // TS1 reads channel 12. Any other name, meaning TS2, reads channel 11. The
-                        // 1 passed below is a fixed first argument to ingGetADCValue.
+                        // TS1 reads the board temperature. Any other name, meaning TS2, reads the
+                        // chassis temperature. The 1 passed below is a fixed first argument to
+                        // ingGetADCValue.
                         if (PhysicalName == "TS1")
-                            tempSensor = 12;
+                            tempSensor = (UInt32)global::ingIOLib.IngotInterface.ADC.TEMP_BOARD;
                         else
-                            tempSensor = 11;
+                            tempSensor = (UInt32)global::ingIOLib.IngotInterface.ADC.TEMP_CHASSIS;
 
                         result = 0.0;
                         // The ADC value is returned as it is read, and a nonzero status throws.

@@ -33,8 +33,8 @@ namespace Keysight.KtPUsbChassis
         }
 
         /// <summary>
-        /// Picks the external trigger index from the physical name: TriggerPort1 is 8, TriggerPort2
-        /// is 9. Any other name leaves the index at 0.
+        /// Picks the external trigger index from the physical name: TriggerPort1 is TRIG_1,
+        /// TriggerPort2 is TRIG_2. Any other name leaves the index at 0.
         /// </summary>
         internal override void InitNode()
         {
@@ -47,20 +47,20 @@ namespace Keysight.KtPUsbChassis
             _ingotInterface = _usbChassisDriver._ingotInterface;
             if (PhysicalName == "TriggerPort1")
             {
-                m_extTrigIndex = 8;
+                m_extTrigIndex = (uint)IngotInterface.Trigger.TRIG_1;
             }
             else if (PhysicalName == "TriggerPort2")
             {
-                m_extTrigIndex = 9;
+                m_extTrigIndex = (uint)IngotInterface.Trigger.TRIG_2;
             }
         }
 
         /// <summary>
         /// Forward map from backplane trigger to hardware line index. It must hold the exact
-        /// inverse of trigMap2, or a value written through one map will read back as a different
-        /// line through the other.
+        /// inverse of triggerByLineIndex, or a value written through one map will read back as a
+        /// different line through the other.
         /// </summary>
-        private static Dictionary<Trigger, uint> trigMap1 = new Dictionary<Trigger, uint>()
+        private static Dictionary<Trigger, uint> lineIndexByTrigger = new Dictionary<Trigger, uint>()
                                                                   {
                                                                       {Trigger.PXI_TRIG0, 0},
                                                                       {Trigger.PXI_TRIG1, 1},
@@ -76,7 +76,7 @@ namespace Keysight.KtPUsbChassis
         /// Reverse map used when reading back the routed line. Only indices 0 to 7 are present, so
         /// if the hardware reports any other index, the lookup throws KeyNotFoundException.
         /// </summary>
-        private static Dictionary<uint, Trigger> trigMap2 = new Dictionary<uint, Trigger>()
+        private static Dictionary<uint, Trigger> triggerByLineIndex = new Dictionary<uint, Trigger>()
                                                                   {
                                                                       {0, Trigger.PXI_TRIG0},
                                                                       {1, Trigger.PXI_TRIG1},
@@ -110,7 +110,7 @@ namespace Keysight.KtPUsbChassis
             GetTriggerSettings();
             // Throws KeyNotFoundException for any Trigger value that is not PXI_TRIG0 to
             // PXI_TRIG7.
-            uint trigIndex = trigMap1[trig];
+            uint trigIndex = lineIndexByTrigger[trig];
             if (0 == _ingotInterface.ingSetTrigger(_usbChassisDriver._hwID, m_extTrigIndex, m_trigDirection, trigIndex, m_inverted))
             {
                 m_intTrigIndex = trigIndex;
@@ -160,9 +160,9 @@ namespace Keysight.KtPUsbChassis
                     else
                     {
                         GetTriggerSettings();
-                        // The hardware reports direction 10 as input; every other value, including
-                        // an unexpected one, is reported as Output.
-                        if (m_trigDirection == 10)
+                        // The hardware reports TRIG_IN as input; every other value, including an
+                        // unexpected one, is reported as Output.
+                        if (m_trigDirection == (uint)IngotInterface.Trigger.TRIG_IN)
                         {
                             PollInstrumentErrors();
                             return TriggerPortDriveType.Input;
@@ -193,13 +193,12 @@ namespace Keysight.KtPUsbChassis
                         uint trigDir;
                         if (value == TriggerPortDriveType.Input)
                         {
-                            // Direction codes are 10 for input and 11 for output, matching the
-                            // check in the getter.
-                            trigDir = 10;
+                            // The direction codes match the check in the getter.
+                            trigDir = (uint)IngotInterface.Trigger.TRIG_IN;
                         }
                         else // output
                         {
-                            trigDir = 11;
+                            trigDir = (uint)IngotInterface.Trigger.TRIG_OUT;
                         }
                         if (0 != _ingotInterface.ingSetTrigger(_usbChassisDriver._hwID, m_extTrigIndex, trigDir, m_intTrigIndex, m_inverted))
                             throw new KtPUsbChassisException("Failed to set trigger direction.");
@@ -269,7 +268,7 @@ namespace Keysight.KtPUsbChassis
                         if (0 != _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
                             out direction, out externalRouteDestinationIndex, out inverted))
                             throw new KtPUsbChassisException("Failed to read trigger settings.");
-                        Trigger retVal = trigMap2[externalRouteDestinationIndex];
+                        Trigger retVal = triggerByLineIndex[externalRouteDestinationIndex];
                         PollInstrumentErrors();
                         return retVal;
                     }
@@ -322,7 +321,7 @@ namespace Keysight.KtPUsbChassis
                         if (0 != _ingotInterface.ingGetTriggerSettings(_usbChassisDriver._hwID, m_extTrigIndex,
                             out direction, out externalRouteDestinationIndex, out inverted))
                             throw new KtPUsbChassisException("Failed to read trigger settings.");
-                        Trigger retVal = trigMap2[externalRouteDestinationIndex];
+                        Trigger retVal = triggerByLineIndex[externalRouteDestinationIndex];
                         PollInstrumentErrors();
                         return retVal;
                     }
